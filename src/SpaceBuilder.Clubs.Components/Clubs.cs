@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using SpaceBuilder.Components;
+
+namespace SpaceBuilder.Clubs.Components
+{
+    /// <summary>
+    /// 俱乐部的读取
+    /// </summary>
+    public static class Clubs
+    {
+        /// <summary>
+        /// 取俱乐部，不存在时为 null
+        /// </summary>
+        public static Club GetClub(int clubID)
+        {
+            return SqlHelper.QueryOne("SELECT * FROM clubs WHERE club_id = @p0", r => new Club(r), clubID);
+        }
+
+        public static Club GetClub(string domainName)
+        {
+            return SqlHelper.QueryOne("SELECT * FROM clubs WHERE domain_name = @p0", r => new Club(r), domainName);
+        }
+
+        /// <summary>
+        /// 论坛组；onlyPublic 为 true 时只取公开与半公开的俱乐部
+        /// </summary>
+        public static IList<Club> GetForumGroups(bool onlyPublic)
+        {
+            return SqlHelper.Query("SELECT * FROM clubs WHERE forum_group_option <> 0 AND (NOT @p0 OR secrecy IN (0, 1)) ORDER BY forum_group_option DESC, club_id",
+                r => new Club(r), onlyPublic);
+        }
+    }
+}

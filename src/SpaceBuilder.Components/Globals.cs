@@ -1,0 +1,31 @@
+using SpaceBuilder.Configuration;
+
+namespace SpaceBuilder.Components
+{
+    /// <summary>
+    /// 站点的全局值
+    /// </summary>
+    public static class Globals
+    {
+        public static string SiteName
+        {
+            get { return SBConfiguration.GetSetting("SiteName", "社区"); }
+        }
+
+        /// <summary>
+        /// 浏览器标题各段之间的分隔符
+        /// </summary>
+        public static string BrowserTitleSeparator
+        {
+            get { return " - "; }
+        }
+
+        /// <summary>
+        /// 搜索站点上的完整地址；搜索站点的根由设置 SearchSiteUrl 给出，默认为本站
+        /// </summary>
+        public static string FullPathForSearchSite(string relativeUrl)
+        {
+            return SBConfiguration.GetSetting("SearchSiteUrl", MiroVel.Utils.WebUtils.ApplicationPath) + relativeUrl;
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System.Web;
+using MiroVel.Utils;
+
+namespace SpaceBuilder.Components
+{
+    /// <summary>
+    /// 用户空间的地址
+    /// </summary>
+    public class UserUrls
+    {
+        static readonly UserUrls instance = new UserUrls();
+
+        public static UserUrls Instance()
+        {
+            return instance;
+        }
+
+        /// <summary>
+        /// 用户空间首页：用户的论坛页
+        /// </summary>
+        public string UserChannelHome(int userID, UserDomainMenuType menuType)
+        {
+            User user = SpaceBuilder.Forums.Users.GetUser(userID, true);
+            if (user == null)
+                return "#";
+            return ManageMyForums(user.UserName, true);
+        }
+
+        /// <summary>
+        /// 用户的论坛主题：isSponsor 为 true 时是其发起的，否则是其参与的
+        /// </summary>
+        public string ManageMyForums(string userName, bool isSponsor)
+        {
+            return string.Format("{0}/User/Forums.aspx?UserDomainName={1}&isSponsor={2}", WebUtils.ApplicationPath, HttpUtility.UrlEncode(userName), isSponsor.ToString().ToLower());
+        }
+    }
+
+    /// <summary>
+    /// 用户空间的菜单
+    /// </summary>
+    public enum UserDomainMenuType
+    {
+        MainPage = 0,
+        Default = MainPage,
+        Forum = 1
+    }
+}

@@ -1,0 +1,21 @@
+using System.Web;
+using System.Web.UI;
+
+namespace SpaceBuilder.Controls
+{
+    /// <summary>
+    /// 页面头部（head）的内容
+    /// </summary>
+    public static class Header
+    {
+        /// <summary>
+        /// 设置浏览器标题
+        /// </summary>
+        public static void AddTitle(string title, HttpContext context)
+        {
+            Page page = context.Handler as Page;
+            if (page != null && page.Header != null)
+                page.Title = title;
+        }
+    }
+}

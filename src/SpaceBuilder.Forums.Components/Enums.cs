@@ -1,0 +1,33 @@
+namespace SpaceBuilder.Forums.Components
+{
+    /// <summary>
+    /// 论坛的类型；俱乐部里创建的论坛都是普通论坛，其余名称都指它
+    /// </summary>
+    public enum ForumType
+    {
+        /// <summary>不限</summary>
+        All = 0,
+        NormalForum = 1,
+        Normal = NormalForum,
+        Forum = NormalForum,
+        Section = NormalForum,
+        ClubOnly = NormalForum,
+        ForumGroup = NormalForum,
+        Threaded = NormalForum
+    }
+
+    /// <summary>
+    /// 论坛显示的位置
+    /// </summary>
+    public enum ForumDisplayLocation
+    {
+        /// <summary>不限</summary>
+        PhotoFirst = 0,
+        /// <summary>俱乐部频道里的论坛</summary>
+        ClubDomain = 1,
+        ClubPage = ClubDomain,
+        /// <summary>站点论坛</summary>
+        Forum = 2,
+        SiteForum = Forum
+    }
+}

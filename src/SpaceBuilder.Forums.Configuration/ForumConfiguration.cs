@@ -1,0 +1,25 @@
+using SpaceBuilder.Configuration;
+
+namespace SpaceBuilder.Forums.Configuration
+{
+    /// <summary>
+    /// 论坛配置，取自 web.config 的 appSettings（键名以 Forum. 开头）
+    /// </summary>
+    public class ForumConfiguration
+    {
+        static readonly ForumConfiguration instance = new ForumConfiguration();
+
+        public static ForumConfiguration Instance()
+        {
+            return instance;
+        }
+
+        /// <summary>
+        /// 是否启用主题状态（已解决/未解决）
+        /// </summary>
+        public bool EnableThreadStatus
+        {
+            get { return SBConfiguration.GetSetting("Forum.EnableThreadStatus", true); }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Web;
+
+namespace SpaceBuilder.Utils
+{
+    /// <summary>
+    /// 显示用的格式化
+    /// </summary>
+    public static class Formatter
+    {
+        /// <summary>
+        /// 用户名；没有用户时为"匿名用户"
+        /// </summary>
+        public static string FormatUsername(int userID, string userName)
+        {
+            if (userID <= 0 || string.IsNullOrEmpty(userName))
+                return "匿名用户";
+            return HttpUtility.HtmlEncode(userName);
+        }
+
+        /// <summary>
+        /// 友好的日期：今天、昨天只显示时刻
+        /// </summary>
+        public static string FormatFriendlyDate(DateTime date)
+        {
+            if (date == DateTime.MinValue)
+                return string.Empty;
+            if (date.Date == DateTime.Today)
+                return "今天 " + date.ToString("HH:mm");
+            if (date.Date == DateTime.Today.AddDays(-1))
+                return "昨天 " + date.ToString("HH:mm");
+            return date.ToString("yyyy-MM-dd HH:mm");
+        }
+    }
+}

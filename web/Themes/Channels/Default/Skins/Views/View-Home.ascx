@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<SBForum:ListGroups runat="server" />
