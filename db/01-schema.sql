@@ -82,6 +82,17 @@ CREATE TABLE forum_posts (
     post_type int NOT NULL DEFAULT 0,
     user_host_address varchar(64) NOT NULL DEFAULT ''
 );
+-- 评分：每个用户对一个主题只评一次
+CREATE TABLE ratings (
+    thread_id int NOT NULL REFERENCES forum_threads ON DELETE CASCADE,
+    user_id int NOT NULL REFERENCES users,
+    author varchar(64) NOT NULL DEFAULT '',
+    rate int NOT NULL,
+    application_type int NOT NULL DEFAULT 0,
+    rate_date timestamp NOT NULL DEFAULT now(),
+    PRIMARY KEY (thread_id, user_id)
+);
+
 CREATE INDEX forum_posts_thread ON forum_posts (thread_id, post_id);
 CREATE INDEX forum_posts_section ON forum_posts (section_id);
 
@@ -106,7 +117,8 @@ SELECT rp.post_id, t.thread_id, rp.parent_id, t.section_id, rp.user_id, rp.autho
     f.club_id, t.status, t.is_sticky, t.sticky_date, t.is_locked, t.is_essential, t.is_announcement, t.hit_times,
     (SELECT count(*) FROM forum_posts p WHERE p.thread_id = t.thread_id AND p.parent_id <> 0 AND p.is_approved) AS reply_count,
     lp.post_date AS last_replied_date, lp.post_id AS most_recent_post_id,
-    lp.author AS most_recent_post_author, lp.user_id AS most_recent_post_author_id
+    lp.author AS most_recent_post_author, lp.user_id AS most_recent_post_author_id,
+    (SELECT count(*) FROM ratings r WHERE r.thread_id = t.thread_id) AS vote_count
 FROM forum_threads t
 JOIN forums f ON f.section_id = t.section_id
 JOIN forum_posts rp ON rp.thread_id = t.thread_id AND rp.parent_id = 0

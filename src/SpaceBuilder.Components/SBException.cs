@@ -31,6 +31,7 @@ namespace SpaceBuilder.Components
         NullPost = 3,
         SystemError = 4,
         SBDataNotFind = 5,
-        SBClubNotFound = 6
+        SBClubNotFound = 6,
+        AccessDenied = 7
     }
 }

@@ -31,3 +31,35 @@ namespace SpaceBuilder.Forums.Components
         SiteForum = Forum
     }
 }
+
+namespace SpaceBuilder.Forums.Components
+{
+    /// <summary>
+    /// 发帖页的模式
+    /// </summary>
+    public enum CreateEditPostMode
+    {
+        /// <summary>发布主题</summary>
+        New = 0,
+        CreateForNewPost = New,
+        /// <summary>回复</summary>
+        Reply = 1,
+        /// <summary>编辑</summary>
+        Edit = 2
+    }
+
+    /// <summary>
+    /// 主题与用户的关系
+    /// </summary>
+    public enum ThreadUsersFilter
+    {
+        None = 0,
+        /// <summary>用户发起的主题</summary>
+        Author = 1,
+        /// <summary>用户回复过的主题</summary>
+        Participants = 2,
+        ParticipatedUsers = Participants,
+        InvolvedUser = Participants,
+        Replayer = Participants
+    }
+}

@@ -91,5 +91,13 @@ namespace SpaceBuilder.Forums.Components
         public int Depth { get; set; }
 
         public IList<ForumModerator> Moderators { get; set; } = new List<ForumModerator>();
+
+        /// <summary>
+        /// 用户在本论坛中的权限
+        /// </summary>
+        public ForumPermission ResolvePermission(User user)
+        {
+            return new ForumPermission(this, user);
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace SpaceBuilder.Forums.Components
     /// <summary>
     /// 论坛的读取与维护
     /// </summary>
-    public static class Forums
+    public static partial class Forums
     {
         const string SelectForums = "SELECT * FROM v_forums ";
 

@@ -21,5 +21,21 @@ namespace SpaceBuilder.Forums.Configuration
         {
             get { return SBConfiguration.GetSetting("Forum.EnableThreadStatus", true); }
         }
+
+        /// <summary>
+        /// 主题列表每页的主题数
+        /// </summary>
+        public int ThreadsPerPage
+        {
+            get { return SBConfiguration.GetSetting("Forum.ThreadsPerPage", 20); }
+        }
+
+        /// <summary>
+        /// 主题每页的帖子数
+        /// </summary>
+        public int PostsPerPage
+        {
+            get { return SBConfiguration.GetSetting("Forum.PostsPerPage", 10); }
+        }
     }
 }

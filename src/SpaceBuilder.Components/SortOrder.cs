@@ -1,0 +1,8 @@
+namespace SpaceBuilder.Components
+{
+    public enum SortOrder
+    {
+        Ascending = 0,
+        Descending = 1
+    }
+}

@@ -1,0 +1,121 @@
+using System;
+using System.Linq;
+using System.Web.Security;
+using SpaceBuilder.Components;
+using SpaceBuilder.Posts.Components;
+
+namespace SpaceBuilder.Posts.Permissions
+{
+    /// <summary>
+    /// 版块中的权限；同一权限的各个名称取同一个值
+    /// </summary>
+    [Flags]
+    public enum Permission
+    {
+        /// <summary>浏览</summary>
+        View = 1,
+        Read = View,
+        ForumView = View,
+        /// <summary>发布主题</summary>
+        Post = 2,
+        APPPOST = Post,
+        CreateThread = Post,
+        /// <summary>回复</summary>
+        Reply = 4,
+        APPREPLY = Reply,
+        /// <summary>编辑帖子（自己的，或版主编辑任何帖子）</summary>
+        APPEDIT = 8,
+        /// <summary>删除任何帖子</summary>
+        ManageAllPosts = 16,
+        /// <summary>置顶</summary>
+        APPSETSTICKY = 32,
+        /// <summary>上传附件</summary>
+        APPUPLOADATTATCH = 64,
+        /// <summary>设置精华、移动主题</summary>
+        SetPostStatusFeatured = 128,
+        /// <summary>管理论坛</summary>
+        ManageForum = 256
+    }
+
+    /// <summary>
+    /// 管理类权限的常用名称
+    /// </summary>
+    public static class PermissionList
+    {
+        public const Permission DeleteAnyPost = Permission.ManageAllPosts;
+        public const Permission EditAnyPost = Permission.APPEDIT;
+        public const Permission SetPostStatusFeatured = Permission.SetPostStatusFeatured;
+    }
+
+    public class PermissionBase
+    {
+        /// <summary>
+        /// 未登录的用户转到登录页，否则显示错误
+        /// </summary>
+        public static void RedirectOrExcpetion(SBExceptionType exceptionType, string message)
+        {
+            if (SBContext.Current.User.IsAnonymous)
+            {
+                FormsAuthentication.RedirectToLoginPage();
+                SBContext.Current.Context.Response.End();
+            }
+            throw new SBException(exceptionType, message);
+        }
+    }
+
+    /// <summary>
+    /// 权限的判断：任何人可以浏览；登录用户可以发帖、回复、上传、编辑自己的帖子；
+    /// 版主、站点管理员与俱乐部的圈主和管理员可以管理
+    /// </summary>
+    public static class Permissions
+    {
+        const Permission ModeratorPermissions = Permission.ManageAllPosts | Permission.APPSETSTICKY | Permission.SetPostStatusFeatured | Permission.ManageForum;
+
+        public static bool ValidatePermissions(Section section, Permission permission, User user)
+        {
+            return ValidatePermissions(section, permission, user, null);
+        }
+
+        public static bool ValidatePermissions(Section section, Permission permission, User user, Post post)
+        {
+            if (permission == Permission.View)
+                return true;
+            if (user == null || user.IsAnonymous)
+                return false;
+
+            bool isModerator = IsModerator(section, user);
+            if ((permission & ModeratorPermissions) != 0)
+                return isModerator;
+            if (permission == Permission.APPEDIT)
+                return isModerator || (post != null && post.UserID == user.UserID);
+            if (permission == Permission.Reply && post is SpaceBuilder.Forums.Components.ForumThread && ((SpaceBuilder.Forums.Components.ForumThread)post).IsLocked)
+                return isModerator;
+            return true;
+        }
+
+        public static void AccessCheck(Section section, Permission permission, User user)
+        {
+            AccessCheck(section, permission, user, null);
+        }
+
+        /// <summary>
+        /// 没有权限时：未登录的用户转到登录页，否则显示错误
+        /// </summary>
+        public static void AccessCheck(Section section, Permission permission, User user, Post post)
+        {
+            if (!ValidatePermissions(section, permission, user, post))
+                PermissionBase.RedirectOrExcpetion(SBExceptionType.AccessDenied, "您没有权限进行此操作");
+        }
+
+        static bool IsModerator(Section section, User user)
+        {
+            if (user.IsAdministrator || user.IsForumAdministrator)
+                return true;
+            SpaceBuilder.Forums.Components.Forum forum = section as SpaceBuilder.Forums.Components.Forum;
+            if (forum == null)
+                return false;
+            return forum.Moderators.Any(m => m.UserID == user.UserID)
+                || SpaceBuilder.Clubs.Components.ClubMembers.IsClubAssistant(user, forum.ClubID);
+        }
+    }
+}
