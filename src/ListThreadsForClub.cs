@@ -180,7 +180,7 @@ namespace SpaceBuilder.Forums.Controls
         {
             sortBy = threadSortddl.SelectedValue;
             sortOrder = sortOrderddl.SelectedValue;
-            this.DataBind();
+            this.Bind();
         }
 
         private void Bind()
@@ -259,7 +259,7 @@ namespace SpaceBuilder.Forums.Controls
                         headCreateThread.NavigateUrl = ForumUrls.Instance().ClubChannelCreatePost(CurrentClubDomainName, sbContext.ForumID);
                     }
 
-                    if (null != footCreateThreadDiv)
+                    if (null != footCreateThread)
                     {
                         footCreateThread.NavigateUrl = ForumUrls.Instance().ClubChannelCreatePost(CurrentClubDomainName, sbContext.ForumID);
                     }

@@ -29,5 +29,14 @@ namespace SpaceBuilder.Clubs.Components
             return SqlHelper.Query("SELECT * FROM clubs WHERE forum_group_option <> 0 AND (NOT @p0 OR secrecy IN (0, 1)) ORDER BY forum_group_option DESC, club_id",
                 r => new Club(r), onlyPublic);
         }
+
+        /// <summary>
+        /// 论坛组；onlyWithForums 为 true 时只取已有论坛的俱乐部
+        /// </summary>
+        public static IList<Club> GetForumGroups(bool onlyPublic, bool onlyWithForums)
+        {
+            return SqlHelper.Query("SELECT * FROM clubs c WHERE forum_group_option <> 0 AND (NOT @p0 OR secrecy IN (0, 1)) AND (NOT @p1 OR EXISTS (SELECT 1 FROM forums f WHERE f.club_id = c.club_id)) ORDER BY forum_group_option DESC, club_id",
+                r => new Club(r), onlyPublic, onlyWithForums);
+        }
     }
 }

@@ -21,6 +21,15 @@ namespace SpaceBuilder.Components
         }
 
         /// <summary>
+        /// 验证码图片写入 Cookie 的验证码，没有时为空字符串
+        /// </summary>
+        public static string GetVerifyCodeFromCookie(System.Web.HttpContext context)
+        {
+            System.Web.HttpCookie cookie = context.Request.Cookies["VerifyCode"];
+            return cookie == null ? string.Empty : cookie.Value;
+        }
+
+        /// <summary>
         /// 搜索站点上的完整地址；搜索站点的根由设置 SearchSiteUrl 给出，默认为本站
         /// </summary>
         public static string FullPathForSearchSite(string relativeUrl)

@@ -15,6 +15,11 @@ namespace SpaceBuilder.Components
             return instance;
         }
 
+        public string UserChannelHome(int userID)
+        {
+            return UserChannelHome(userID, UserDomainMenuType.MainPage);
+        }
+
         /// <summary>
         /// 用户空间首页：用户的论坛页
         /// </summary>

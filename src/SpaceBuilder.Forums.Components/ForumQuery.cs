@@ -19,5 +19,7 @@ namespace SpaceBuilder.Forums.Components
         public ActiveStatus ActiveStatus { get; set; }
 
         public SortSectionsBy SortBy { get; set; }
+
+        public ForumsOrganizeOption OrganizeOption { get; set; }
     }
 }

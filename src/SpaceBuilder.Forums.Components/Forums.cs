@@ -27,7 +27,8 @@ namespace SpaceBuilder.Forums.Components
         public static IList<Forum> GetForumsByClubID(ForumQuery query)
         {
             string sql = SelectForums + "WHERE club_id = @p0 AND (@p1 = 0 OR forum_type = @p1) AND (NOT @p2 OR parent_id = 0) AND (@p3 = 0 OR is_active) ORDER BY sort_order, section_id";
-            return Load(sql, query.ClubID, (int)query.ForumType, query.OnlyTopLevel, (int)query.ActiveStatus);
+            List<Forum> forums = Load(sql, query.ClubID, (int)query.ForumType, query.OnlyTopLevel && query.OrganizeOption != ForumsOrganizeOption.OrganizeByTree, (int)query.ActiveStatus);
+            return query.OrganizeOption == ForumsOrganizeOption.OrganizeByTree ? OrganizeByTree(forums) : forums;
         }
 
         static List<Forum> Load(string sql, params object[] args)

@@ -31,6 +31,22 @@ namespace SpaceBuilder.Forums.Configuration
         }
 
         /// <summary>
+        /// 每个回复允许的最大字数（去掉标签后）
+        /// </summary>
+        public int MaxLengthPerReply
+        {
+            get { return SBConfiguration.GetSetting("Forum.MaxLengthPerReply", 10000); }
+        }
+
+        /// <summary>
+        /// 主题列表中鼠标停在标题上时是否显示内容摘要
+        /// </summary>
+        public bool EnablePostPreviewPopup
+        {
+            get { return SBConfiguration.GetSetting("Forum.EnablePostPreviewPopup", true); }
+        }
+
+        /// <summary>
         /// 主题每页的帖子数
         /// </summary>
         public int PostsPerPage
