@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Forum.master" %>
+<%@ Page Language="C#" MasterPageFile="~/Club/Club.master" %>
 <%@ Import Namespace="SpaceBuilder.Components" %>
 <%@ Import Namespace="SpaceBuilder.Forums.Components" %>
 <%@ Import Namespace="SpaceBuilder.Posts.Components" %>
