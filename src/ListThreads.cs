@@ -168,8 +168,6 @@ namespace SpaceBuilder.Forums.Controls
                 break;
 			}
 			pds = ForumPosts.GetThreads(query);
-			if (pds == null || pds.Records.Count <= 0)
-				return;
 
             if (clubID > 0)
             {
@@ -279,6 +277,8 @@ namespace SpaceBuilder.Forums.Controls
                     }
                 }
             }
+			if (pds == null || pds.Records.Count <= 0)
+				return;
 			#region 设置数据源
 			if (forumThemes != null)
 			{

@@ -248,12 +248,13 @@ namespace SpaceBuilder.Forums.Controls
                     else
                     {
                         unResolvedThemes.Text = "未解决的主题";
-                        unResolvedThemes.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(Posts.Components.ThreadViewMode.Unresolved);
+                        unResolvedThemes.NavigateUrl = ForumUrls.Instance().ShowForum(forum.SectionID, Posts.Components.ThreadViewMode.Unresolved);
                     }
                 }
 
                 if (forumModerators != null)
                 {
+                    forumModerators.Text = string.Empty;
                     if (forum.Moderators.Count > 0)
                     {
                         foreach (ForumModerator m in forum.Moderators)

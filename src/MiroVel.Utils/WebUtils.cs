@@ -20,6 +20,19 @@ namespace MiroVel.Utils
             }
         }
 
+        /// <summary>
+        /// 地址的协议与主机部分，如 http://host:port
+        /// </summary>
+        public static string HostPath(Uri url)
+        {
+            return url.GetLeftPart(UriPartial.Authority);
+        }
+
+        public static string HtmlDecode(string text)
+        {
+            return HttpUtility.HtmlDecode(text);
+        }
+
         public static string HtmlEncode(string text)
         {
             return HttpUtility.HtmlEncode(text);

@@ -29,6 +29,27 @@ namespace SpaceBuilder.Configuration
             }
         }
 
+        /// <summary>
+        /// 是否启用俱乐部、论坛
+        /// </summary>
+        public bool EnableClub
+        {
+            get { return GetSetting("EnableClub", true); }
+        }
+
+        public bool EnableForum
+        {
+            get { return GetSetting("EnableForum", true); }
+        }
+
+        /// <summary>
+        /// 程序的版本说明（RSS 的 generator）
+        /// </summary>
+        public string SpaceBuilderVersionInfo
+        {
+            get { return GetSetting("VersionInfo", "Forum 1.0"); }
+        }
+
         public static string GetSetting(string key, string defaultValue)
         {
             return ConfigurationManager.AppSettings[key] ?? defaultValue;

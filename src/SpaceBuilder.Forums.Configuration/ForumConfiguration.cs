@@ -37,5 +37,21 @@ namespace SpaceBuilder.Forums.Configuration
         {
             get { return SBConfiguration.GetSetting("Forum.PostsPerPage", 10); }
         }
+
+        /// <summary>
+        /// RSS 源的缓存秒数
+        /// </summary>
+        public int RssCacheWindowInSeconds
+        {
+            get { return SBConfiguration.GetSetting("Forum.RssCacheWindowInSeconds", 60); }
+        }
+
+        /// <summary>
+        /// RSS 源的主题数
+        /// </summary>
+        public int RssDefaultThreadsPerFeed
+        {
+            get { return SBConfiguration.GetSetting("Forum.RssDefaultThreadsPerFeed", 20); }
+        }
     }
 }

@@ -19,6 +19,14 @@ namespace SpaceBuilder.Utils
         }
 
         /// <summary>
+        /// 日期
+        /// </summary>
+        public static string FormatDate(DateTime date)
+        {
+            return date == DateTime.MinValue ? string.Empty : date.ToString("yyyy-MM-dd");
+        }
+
+        /// <summary>
         /// 友好的日期：今天、昨天只显示时刻
         /// </summary>
         public static string FormatFriendlyDate(DateTime date)
