@@ -84,14 +84,18 @@ namespace SpaceBuilder.Forums.Tests
             Site.Scalar("INSERT INTO forum_moderators (section_id, user_id) VALUES (@p0, 2)", b.ForumID);
             for (int i = 1; i <= 23; i++)
                 b.Thread("主题" + i.ToString("00"), Zhangsan, 100 - i);
-            b.Reply(Convert.ToInt32(Site.Scalar("SELECT thread_id FROM v_forum_threads WHERE section_id = @p0 AND subject = '主题01'", b.ForumID)), Lisi, 1);
+            int first = Convert.ToInt32(Site.Scalar("SELECT thread_id FROM v_forum_threads WHERE section_id = @p0 AND subject = '主题01'", b.ForumID));
+            for (int i = 10; i >= 1; i--)
+                b.Reply(first, Lisi, i);
 
             Site site = new Site();
             string path = "/ShowForum.aspx?ForumID=" + b.ForumID;
             string html = site.Get(path);
             Assert.Contains(">子" + b.Name + "</a>", html);
             Assert.Contains("themeCount\">23<", html);
-            Assert.Contains("replayCount\">24<", html);
+            Assert.Contains("replayCount\">33<", html);
+            Assert.Contains("<span class=\"threadPager\"><a href=\"/ShowThread.aspx?ThreadID=" + first + "&amp;PageIndex=1\">1</a> <a href=\"/ShowThread.aspx?ThreadID=" + first + "&amp;PageIndex=2\">2</a> </span>", html);
+            Assert.Single(Regex.Matches(html, "class=\"threadPager\"").Cast<Match>());
             Assert.Contains("href=\"/ForumRss.ashx?ForumID=" + b.ForumID + "&amp;Mode=0\"", html);
             Assert.DoesNotContain("createThread", html);
             Assert.DoesNotContain(">我参与的主题<", html);
@@ -107,6 +111,9 @@ namespace SpaceBuilder.Forums.Tests
             Assert.Equal(new[] { "主题04", "主题03", "主题02" }, Titles(page2Html));
             Assert.Contains("共 23 条 第 2/2 页", page2Html);
             Assert.Single(Regex.Matches(page2Html, "title='查看该版主'>版主老王</a>").Cast<Match>());
+            string back = site.PostBack(path, page2Html, new Dictionary<string, string>(), Regex.Match(page2Html, "__doPostBack\\('([^']*HeadePager)'").Groups[1].Value, "0");
+            Assert.Equal(page1, Titles(back));
+            Assert.Equal(2, Regex.Matches(back, "共 23 条 第 1/2 页").Count);
 
             site.SignIn("zhaoliu");
             html = site.Get(path);
@@ -128,11 +135,14 @@ namespace SpaceBuilder.Forums.Tests
             Site site = new Site();
             string path = "/ShowForum.aspx?ForumID=" + b.ForumID + "&mode=";
 
-            Assert.Equal(new[] { "置顶", "旧帖", "新帖", "她发的", "未解决", "精华" }, Titles(site.Get(path + 0)));
+            string html = site.Get(path + 0);
+            Assert.Equal(new[] { "置顶", "旧帖", "新帖", "她发的", "未解决", "精华" }, Titles(html));
+            Assert.Single(Regex.Matches(html, "icon_IsEssential.gif").Cast<Match>());
+            Assert.Matches(">未解决</a>\\s*<img [^>]*status_NotAnswered.gif\" alt=\"设置状态：未解决\"", html);
             Assert.Equal(new[] { "置顶", "新帖", "她发的", "未解决", "精华", "旧帖" }, Titles(site.Get(path + 2)));
             Assert.Equal(new[] { "置顶", "旧帖", "未解决", "新帖", "精华", "她发的" }, Titles(site.Get(path + 4)));
             Assert.Equal(new[] { "精华" }, Titles(site.Get(path + 3)));
-            string html = site.Get(path + 5);
+            html = site.Get(path + 5);
             Assert.Equal(new[] { "未解决" }, Titles(html));
             Assert.Equal("未解决的主题", Selected(html));
 
