@@ -21,5 +21,13 @@ namespace SpaceBuilder.Components
         {
             return string.Format("{0}/VerifyCode.ashx?Length={1}&FontSize={2}&Numbers={3}&Letters={4}", WebUtils.ApplicationPath, length, fontSize, useNumbers, useLetters);
         }
+
+        /// <summary>
+        /// 计数用的 1×1 图片（统计程序的地址，这里只生成链接）
+        /// </summary>
+        public string AggView(ViewObject viewObject, int objectID)
+        {
+            return string.Format("{0}/AggView.ashx?ViewObject={1}&ObjectID={2}", WebUtils.ApplicationPath, (int)viewObject, objectID);
+        }
     }
 }

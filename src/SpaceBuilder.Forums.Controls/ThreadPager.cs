@@ -28,7 +28,7 @@ namespace SpaceBuilder.Forums.Controls
             for (int i = 1; i <= pages; i++)
             {
                 string url = string.IsNullOrEmpty(club) ? ForumUrls.Instance().ShowThreadPaged(ThreadID, i) : ForumUrls.Instance().ClubChannelShowThreadPaged(club, ThreadID, i);
-                writer.Write(" <a href=\"{0}\">{1}</a>", HttpUtility.HtmlAttributeEncode(url), i);
+                writer.Write("<a href=\"{0}\">{1}</a> ", HttpUtility.HtmlAttributeEncode(url), i);
             }
             writer.Write("</span>");
         }

@@ -5,6 +5,10 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Web;
 using Npgsql;
+using Xunit;
+
+// 各测试共用一个数据库：依次运行
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace SpaceBuilder.Forums.Tests
 {
