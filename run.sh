@@ -143,6 +143,7 @@ http {
       include /etc/nginx/fastcgi_params;
       fastcgi_param PATH_INFO "";
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+      fastcgi_param SERVER_NAME \$host;
     }
   }
 }

@@ -56,8 +56,7 @@ namespace SpaceBuilder.Posts.Permissions
         {
             if (SBContext.Current.User.IsAnonymous)
             {
-                FormsAuthentication.RedirectToLoginPage();
-                SBContext.Current.Context.Response.End();
+                SBContext.Current.Context.Response.Redirect(FormsAuthentication.LoginUrl + "?ReturnUrl=" + System.Web.HttpUtility.UrlEncode(SBContext.Current.RawUrl), true);
             }
             throw new SBException(exceptionType, message);
         }
