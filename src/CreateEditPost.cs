@@ -4,7 +4,7 @@ using System.Web;
 using SpaceBuilder.Forums.Controls;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using TunyNet.Utils;
+using MiroVel.Utils;
 using SpaceBuilder.Forums.Components;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Components;
@@ -533,7 +533,7 @@ namespace SpaceBuilder.Forums.Controls
         {
             post.Subject = HtmlUtils.StripAllTags(postSubject.Text, false);
             post.Body = postBody.Text;
-            post.PostType = TunyNet.Common.PostContentType.HTML;
+            post.PostType = MiroVel.Common.PostContentType.Html;
         }
 
         /// <summary>

@@ -83,7 +83,7 @@ namespace SpaceBuilder.Forums.Controls
         public override void DataBind()
         {
 			EnsureChildControls();
-            if (Visible)
+            if (Visible && !Page.IsPostBack)
             {
                 ForumThread thread = ForumPosts.GetThread(sbContext.ThreadID, true);
                 postSubject.Text = "Re:" + thread.Subject;

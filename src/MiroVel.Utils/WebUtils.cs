@@ -20,6 +20,11 @@ namespace MiroVel.Utils
             }
         }
 
+        public static string HtmlDecode(string text)
+        {
+            return HttpUtility.HtmlDecode(text);
+        }
+
         public static string HtmlEncode(string text)
         {
             return HttpUtility.HtmlEncode(text);

@@ -21,6 +21,14 @@ namespace SpaceBuilder.Components
         }
 
         /// <summary>
+        /// 验证码图片写入 Cookie 的验证码（加密保存）；没有或无效时为 null
+        /// </summary>
+        public static string GetVerifyCodeFromCookie(System.Web.HttpContext context)
+        {
+            return VerifyCodeHandler.ReadCode(context);
+        }
+
+        /// <summary>
         /// 搜索站点上的完整地址；搜索站点的根由设置 SearchSiteUrl 给出，默认为本站
         /// </summary>
         public static string FullPathForSearchSite(string relativeUrl)

@@ -17,5 +17,15 @@ namespace SpaceBuilder.Controls
             if (page != null && page.Header != null)
                 page.Title = title;
         }
+
+        /// <summary>
+        /// 在页面头部加入一段 HTML（如 meta）
+        /// </summary>
+        public static void AddRawContent(string html, HttpContext context)
+        {
+            Page page = context.Handler as Page;
+            if (page != null && page.Header != null)
+                page.Header.Controls.Add(new LiteralControl(html));
+        }
     }
 }

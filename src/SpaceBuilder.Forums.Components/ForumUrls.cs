@@ -155,7 +155,7 @@ namespace SpaceBuilder.Forums.Components
 
         public string DownloadPostAttachment(int attachmentID)
         {
-            return Url("/DownloadAttachment.aspx?AttachmentID={0}", attachmentID);
+            return Url("/DownloadAttachment.aspx?PostID={0}&AttachmentID={1}", PostAttachments.GetPostID(attachmentID), attachmentID);
         }
 
         #endregion

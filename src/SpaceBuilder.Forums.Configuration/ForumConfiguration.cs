@@ -37,5 +37,50 @@ namespace SpaceBuilder.Forums.Configuration
         {
             get { return SBConfiguration.GetSetting("Forum.PostsPerPage", 10); }
         }
+    
+        /// <summary>
+        /// 每个回复允许的最大字数（去掉标签后）
+        /// </summary>
+        public int MaxLengthPerReply
+        {
+            get { return SBConfiguration.GetSetting("Forum.MaxLengthPerReply", 10000); }
+        }
+
+        /// <summary>
+        /// 发帖时是否可以上传附件
+        /// </summary>
+        public bool EnableAttachments
+        {
+            get { return SBConfiguration.GetSetting("Forum.EnableAttachments", true); }
+        }
+
+        /// <summary>
+        /// 每个帖子最多的附件数
+        /// </summary>
+        public int MaxAttachmentsPerPost
+        {
+            get { return SBConfiguration.GetSetting("Forum.MaxAttachmentsPerPost", 5); }
+        }
+
+        /// <summary>
+        /// 插入帖子的图片的最大宽度、高度，-1 为不限
+        /// </summary>
+        public int InlinedImageWidth
+        {
+            get { return SBConfiguration.GetSetting("Forum.InlinedImageWidth", 600); }
+        }
+
+        public int InlinedImageHeight
+        {
+            get { return SBConfiguration.GetSetting("Forum.InlinedImageHeight", -1); }
+        }
+
+        /// <summary>
+        /// 附件的设置：大小、类型与保存的目录
+        /// </summary>
+        public ForumAttachmentSettings AttachmentSettings
+        {
+            get { return ForumAttachmentSettings.Instance; }
+        }
     }
 }

@@ -18,6 +18,21 @@ namespace SpaceBuilder.Utils
             return HttpUtility.HtmlEncode(userName);
         }
 
+        public static string FormatDate(DateTime date)
+        {
+            return FormatDate(date, false);
+        }
+
+        /// <summary>
+        /// 日期；showTime 为 true 时带时刻
+        /// </summary>
+        public static string FormatDate(DateTime date, bool showTime)
+        {
+            if (date == DateTime.MinValue)
+                return string.Empty;
+            return date.ToString(showTime ? "yyyy-MM-dd HH:mm" : "yyyy-MM-dd");
+        }
+
         /// <summary>
         /// 友好的日期：今天、昨天只显示时刻
         /// </summary>

@@ -1,0 +1,2 @@
+<%@ Page Language="C#" %>
+<SBForum:DownloadPostAttachment runat="server" />

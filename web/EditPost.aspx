@@ -1,0 +1,4 @@
+<%@ Page Language="C#" MasterPageFile="~/Forum.master" ValidateRequest="false" %>
+<asp:Content ContentPlaceHolderID="Main" runat="server">
+    <SBForum:CreateEditPost PostMode="Edit" runat="server" />
+</asp:Content>
