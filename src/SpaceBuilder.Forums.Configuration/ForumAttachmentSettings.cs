@@ -22,20 +22,29 @@ namespace SpaceBuilder.Forums.Configuration
         public void HandleHttpRequest(HttpContext context, Forum forum, PostAttachmentMetaData attachment)
         {
             string path = attachment == null ? null : GetFilePath(attachment.AttachmentGuid);
-            if (path == null || !File.Exists(path))
-                throw new HttpException(404, "附件不存在");
-
-            string fileName = HttpUtility.HtmlDecode(attachment.FriendlyFileName);
             HttpResponse response = context.Response;
             response.Clear();
+            if (path == null || !File.Exists(path))
+            {
+                response.StatusCode = 404;
+                response.ContentType = "text/html";
+                response.Write("<html><head><meta charset=\"utf-8\" /><title>附件不存在</title></head><body><p>附件不存在</p></body></html>");
+            }
+            else
+                WriteFile(response, attachment, path);
+            response.Flush();
+            context.ApplicationInstance.CompleteRequest();
+            response.SuppressContent = true;
+        }
+
+        static void WriteFile(HttpResponse response, PostAttachmentMetaData attachment, string path)
+        {
+            string fileName = HttpUtility.HtmlDecode(attachment.FriendlyFileName);
             response.ContentType = string.IsNullOrEmpty(attachment.ContentType) ? "application/octet-stream" : attachment.ContentType;
             response.AddHeader("Content-Disposition", string.Format("{0}; filename=\"{1}\"; filename*=UTF-8''{1}",
                 attachment.IsImage ? "inline" : "attachment", Uri.EscapeDataString(fileName)));
             response.AddHeader("X-Content-Type-Options", "nosniff");
             response.WriteFile(path);
-            response.Flush();
-            context.ApplicationInstance.CompleteRequest();
-            response.SuppressContent = true;
         }
     }
 }
