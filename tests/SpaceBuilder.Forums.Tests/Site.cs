@@ -40,6 +40,14 @@ namespace SpaceBuilder.Forums.Tests
         }
 
         /// <summary>
+        /// 以任意内容提交（如上传文件的 multipart/form-data）
+        /// </summary>
+        public string PostContent(string path, HttpContent content)
+        {
+            return Send(new HttpRequestMessage(HttpMethod.Post, Absolute(path)) { Content = content });
+        }
+
+        /// <summary>
         /// 以页面的隐藏字段回发；fields 的键是控件 ID 的结尾（如 "PostKeyword"），在页面中找到完整的 name
         /// </summary>
         public string PostBack(string path, string html, IDictionary<string, string> fields, string eventTarget = null, string eventArgument = null)

@@ -6,12 +6,12 @@
     <div class="field">
         <label>标题</label>
         <asp:TextBox ID="PostSubject" runat="server" MaxLength="200" Columns="60" />
-        <asp:RequiredFieldValidator ID="PostSubjectRequired" runat="server" ControlToValidate="PostSubject" ErrorMessage="请填写标题" Display="Dynamic" EnableClientScript="false">*</asp:RequiredFieldValidator>
+        <SBC:RequiredTextValidator ID="PostSubjectRequired" runat="server" ControlToValidate="PostSubject" ErrorMessage="请填写标题" Display="Dynamic" EnableClientScript="false">*</SBC:RequiredTextValidator>
     </div>
     <div class="field">
         <label>内容</label>
         <SBC:Editor ID="PostBody" runat="server" Columns="80" Rows="14" />
-        <asp:RequiredFieldValidator ID="PostBodyRequired" runat="server" ControlToValidate="PostBody" ErrorMessage="请填写内容" Display="Dynamic" EnableClientScript="false">*</asp:RequiredFieldValidator>
+        <SBC:RequiredTextValidator ID="PostBodyRequired" runat="server" ControlToValidate="PostBody" ErrorMessage="请填写内容" Display="Dynamic" EnableClientScript="false">*</SBC:RequiredTextValidator>
         <SBForum:QuoteValidator ID="PostBodyQuote" runat="server" ControlToValidate="PostBody" ErrorMessage="引用标签 [quote] 与 [/quote] 不配对" Display="Dynamic" EnableClientScript="false">*</SBForum:QuoteValidator>
         <asp:CustomValidator ID="ReplayCustomValidator" runat="server" Display="Dynamic" EnableClientScript="false">*</asp:CustomValidator>
     </div>

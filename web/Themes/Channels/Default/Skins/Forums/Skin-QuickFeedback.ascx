@@ -7,7 +7,7 @@
     <div class="field">标题：<asp:TextBox ID="PostSubject" runat="server" Columns="60" MaxLength="200" /></div>
     <div class="field">
         <SBC:Editor ID="PostBody" runat="server" Columns="80" Rows="6" />
-        <asp:RequiredFieldValidator ID="PostBodyRequired" runat="server" ControlToValidate="PostBody" ValidationGroup="QuickFeedback" ErrorMessage="请填写内容" Display="Dynamic" EnableClientScript="false">*</asp:RequiredFieldValidator>
+        <SBC:RequiredTextValidator ID="PostBodyRequired" runat="server" ControlToValidate="PostBody" ValidationGroup="QuickFeedback" ErrorMessage="请填写内容" Display="Dynamic" EnableClientScript="false">*</SBC:RequiredTextValidator>
         <SBForum:QuoteValidator ID="PostBodyQuote" runat="server" ControlToValidate="PostBody" ValidationGroup="QuickFeedback" ErrorMessage="引用标签 [quote] 与 [/quote] 不配对" Display="Dynamic" EnableClientScript="false">*</SBForum:QuoteValidator>
         <asp:CustomValidator ID="ReplayCustomValidator" runat="server" ValidationGroup="QuickFeedback" Display="Dynamic" EnableClientScript="false">*</asp:CustomValidator>
         <div class="tips"><asp:Literal ID="ReplayWordsCountRestrict" runat="server" /><asp:Literal ID="MaxLengthPerReplay" runat="server" /></div>
