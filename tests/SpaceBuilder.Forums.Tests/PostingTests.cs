@@ -122,6 +122,27 @@ namespace SpaceBuilder.Forums.Tests
         }
 
         [Fact]
+        public void ALockedThreadTakesRepliesOnlyFromModerators()
+        {
+            Site author = new Site();
+            author.SignIn("zhangsan");
+            int threadID = NewThread(author, A, "锁定的主题", "IsLocked", "on");
+            string path = "/CreatePost.aspx?PostID=" + RootPost(threadID);
+
+            Site member = new Site();
+            member.SignIn("lisi");
+            member.PostBack(path, member.GetAndAssertOk(path), F("PostBody", "<p>想回复</p>", "PostButton", "发 表"));
+            Assert.Equal(HttpStatusCode.BadRequest, member.Status);
+            Assert.DoesNotContain("FeedbackSaveButton", member.Get("/QuickReply.aspx?ThreadID=" + threadID));
+
+            Site moderator = new Site();
+            moderator.SignIn("moderator");
+            moderator.PostBack(path, moderator.GetAndAssertOk(path), F("PostBody", "<p>版主回复</p>", "PostButton", "发 表"));
+            Assert.Equal(HttpStatusCode.Found, moderator.Status);
+            Assert.Equal(1, Int("SELECT reply_count FROM v_forum_threads WHERE thread_id = @p0", threadID));
+        }
+
+        [Fact]
         public void QuoteFillsTheEditorAndUnbalancedQuoteTagsAreRefused()
         {
             Site site = new Site();
