@@ -21,12 +21,11 @@ namespace SpaceBuilder.Components
         }
 
         /// <summary>
-        /// 验证码图片写入 Cookie 的验证码，没有时为空字符串
+        /// 验证码图片写入 Cookie 的验证码（加密保存）；没有或无效时为 null
         /// </summary>
         public static string GetVerifyCodeFromCookie(System.Web.HttpContext context)
         {
-            System.Web.HttpCookie cookie = context.Request.Cookies["VerifyCode"];
-            return cookie == null ? string.Empty : cookie.Value;
+            return VerifyCodeHandler.ReadCode(context);
         }
 
         /// <summary>

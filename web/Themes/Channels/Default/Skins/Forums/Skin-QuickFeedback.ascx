@@ -2,14 +2,20 @@
 <%@ Register TagPrefix="SBC" Namespace="SpaceBuilder.Controls" Assembly="SpaceBuilder.Forums" %>
 <div id="QuickFeedBack" class="quickFeedback">
     <h3>快速回复</h3>
-    <table class="form">
-        <tr><th>用户：</th><td><asp:TextBox ID="UserName" runat="server" /></td></tr>
-        <tr><th>标题：</th><td><asp:TextBox ID="PostSubject" MaxLength="256" runat="server" /></td></tr>
-        <tr><th>内容：</th><td><SBC:Editor ID="PostBody" runat="server" />
-            <asp:RequiredFieldValidator ID="PostBodyRequired" ControlToValidate="PostBody" ErrorMessage="请填写回复内容" Display="Dynamic" runat="server" />
-            <div class="tips"><asp:Literal ID="MaxLengthPerReplay" runat="server" /></div></td></tr>
-        <tr id="VerifyCodeBlock" runat="server" visible="false"><th>验证码：</th><td><asp:TextBox ID="VerifyCode" runat="server" /> <asp:Image ID="VerifyCodeImage" runat="server" />
-            <asp:CustomValidator ID="CustomValidatorVerifyCode" ErrorMessage="验证码不正确" Display="Dynamic" runat="server" /></td></tr>
-    </table>
-    <div class="buttons"><asp:LinkButton ID="FeedbackSaveButton" Text="回复" runat="server" /></div>
+    <asp:ValidationSummary ID="Summary" runat="server" ValidationGroup="QuickFeedback" CssClass="validationSummary" />
+    <div class="field">作者：<asp:TextBox ID="UserName" runat="server" Columns="20" /></div>
+    <div class="field">标题：<asp:TextBox ID="PostSubject" runat="server" Columns="60" MaxLength="200" /></div>
+    <div class="field">
+        <SBC:Editor ID="PostBody" runat="server" Columns="80" Rows="6" />
+        <SBC:RequiredTextValidator ID="PostBodyRequired" runat="server" ControlToValidate="PostBody" ValidationGroup="QuickFeedback" ErrorMessage="请填写内容" Display="Dynamic" EnableClientScript="false">*</SBC:RequiredTextValidator>
+        <SBForum:QuoteValidator ID="PostBodyQuote" runat="server" ControlToValidate="PostBody" ValidationGroup="QuickFeedback" ErrorMessage="引用标签 [quote] 与 [/quote] 不配对" Display="Dynamic" EnableClientScript="false">*</SBForum:QuoteValidator>
+        <asp:CustomValidator ID="ReplayCustomValidator" runat="server" ValidationGroup="QuickFeedback" Display="Dynamic" EnableClientScript="false">*</asp:CustomValidator>
+        <div class="tips"><asp:Literal ID="ReplayWordsCountRestrict" runat="server" /><asp:Literal ID="MaxLengthPerReplay" runat="server" /></div>
+    </div>
+    <div id="VerifyCodeBlock" runat="server" visible="false" class="field">
+        验证码：<asp:TextBox ID="VerifyCode" runat="server" Columns="6" autocomplete="off" />
+        <asp:Image ID="VerifyCodeImage" runat="server" AlternateText="验证码" />
+        <asp:CustomValidator ID="CustomValidatorVerifyCode" runat="server" ValidationGroup="QuickFeedback" ErrorMessage="验证码不正确" Display="Dynamic" EnableClientScript="false">*</asp:CustomValidator>
+    </div>
+    <asp:LinkButton ID="FeedbackSaveButton" runat="server" Text="发表回复" ValidationGroup="QuickFeedback" CssClass="button" />
 </div>
