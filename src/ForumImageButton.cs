@@ -268,13 +268,13 @@ namespace SpaceBuilder.Forums.Controls
                             return;
 
                         // When ParentID is 0, the page to return to after deletion is the forum
-                        // page for Post.SectionID. Otherwise it is the thread page for ParentID
+                        // page for Post.SectionID. Otherwise it is the thread page for ThreadID
                         // with a #PostID fragment. Either one is URL-encoded because it is carried
                         // inside the delete URL.
                         if (Post.ParentID == 0)
                             NavigateUrl = ForumUrls.Instance().ClubChannelDeletePost(clubDomainName, Post.PostID, HttpUtility.UrlEncode(ForumUrls.Instance().ClubChannelShowForum(clubDomainName, Post.SectionID)));
                         else
-                            NavigateUrl = ForumUrls.Instance().ClubChannelDeletePost(clubDomainName, Post.PostID, HttpUtility.UrlEncode(ForumUrls.Instance().ClubChannelShowThread(clubDomainName, Post.ParentID) + "#" + Post.PostID.ToString()));
+                            NavigateUrl = ForumUrls.Instance().ClubChannelDeletePost(clubDomainName, Post.PostID, HttpUtility.UrlEncode(ForumUrls.Instance().ClubChannelShowThread(clubDomainName, Post.ThreadID) + "#" + Post.PostID.ToString()));
                         buttonText = "删除";
                         break;
 

@@ -151,7 +151,7 @@ namespace SpaceBuilder.Forums.Controls
                     advertisingShowPostAdSeparator.OwnerType = AdvertisingOwnerType.ForumPostSeparator;
                     if (isOlnyDisplayTopicAD)
                     {
-                        if (floorNum > 1)
+                        if (floorNum + NumStart > 1)
                         {
                             advertisingShowPostAdSeparator.Visible = false;
                         }
@@ -168,7 +168,7 @@ namespace SpaceBuilder.Forums.Controls
 				if (FloorControl != null)
 				{
 
-					if (floorNum > 1)
+					if (floorNum + NumStart > 1)
 					{
 						FloorControl.Text = string.Format("{0}楼", floorNum+NumStart);
 					}

@@ -51,10 +51,10 @@ namespace SpaceBuilder.Forums.Controls
                         {                            
                             int pageIndex = 1;
                             //计算pageIndex
-                            if (thread.ReplyCount > ForumConfiguration.Instance().PostsPerPage)
+                            if ((thread.ReplyCount + 1) > ForumConfiguration.Instance().PostsPerPage)
                             {
-                                pageIndex = thread.ReplyCount / ForumConfiguration.Instance().PostsPerPage;
-                                if (thread.ReplyCount % ForumConfiguration.Instance().PostsPerPage > 0)
+                                pageIndex = (thread.ReplyCount + 1) / ForumConfiguration.Instance().PostsPerPage;
+                                if ((thread.ReplyCount + 1) % ForumConfiguration.Instance().PostsPerPage > 0)
                                     pageIndex++;
                             }
                             if (MiroVel.Utils.ValueHelper.IsNullOrEmpty(clubDomain))

@@ -16,6 +16,14 @@ namespace SpaceBuilder.Clubs.Components
             return SqlHelper.QueryOne("SELECT * FROM clubs WHERE club_id = @p0", r => new Club(r), clubID);
         }
 
+        /// <summary>
+        /// 取俱乐部，不存在时为 null；cacheable 不影响结果
+        /// </summary>
+        public static Club GetClub(int clubID, bool cacheable)
+        {
+            return GetClub(clubID);
+        }
+
         public static Club GetClub(string domainName)
         {
             return SqlHelper.QueryOne("SELECT * FROM clubs WHERE domain_name = @p0", r => new Club(r), domainName);

@@ -27,5 +27,15 @@ namespace SpaceBuilder.Components
         {
             return SBConfiguration.GetSetting("SearchSiteUrl", MiroVel.Utils.WebUtils.ApplicationPath) + relativeUrl;
         }
+
+        /// <summary>
+        /// 签名的 HTML：编码后换行变为 &lt;br /&gt;
+        /// </summary>
+        public static string FormatSignature(string signature)
+        {
+            if (string.IsNullOrEmpty(signature))
+                return string.Empty;
+            return System.Web.HttpUtility.HtmlEncode(signature.Trim()).Replace("\r\n", "\n").Replace("\n", "<br />");
+        }
     }
 }

@@ -57,5 +57,21 @@ namespace SpaceBuilder.Forums.Components
         public string MostRecentPostAuthor { get; set; }
 
         public int MostRecentPostAuthorID { get; set; }
+
+        /// <summary>
+        /// 同一论坛中的上一主题，没有时为 0
+        /// </summary>
+        public int PrevThreadID
+        {
+            get { return ForumPosts.GetAdjacentThreadID(ThreadID, true); }
+        }
+
+        /// <summary>
+        /// 同一论坛中的下一主题，没有时为 0
+        /// </summary>
+        public int NextThreadID
+        {
+            get { return ForumPosts.GetAdjacentThreadID(ThreadID, false); }
+        }
     }
 }

@@ -31,5 +31,24 @@ namespace SpaceBuilder.Utils
                 return "昨天 " + date.ToString("HH:mm");
             return date.ToString("yyyy-MM-dd HH:mm");
         }
+
+        /// <summary>
+        /// 用户名；隐身（匿名发帖）时为"匿名用户"
+        /// </summary>
+        public static string FormatUsername(int userID, string userName, bool cloaked)
+        {
+            return cloaked ? "匿名用户" : FormatUsername(userID, userName);
+        }
+
+        /// <summary>
+        /// 发帖 IP，末段隐去
+        /// </summary>
+        public static string PostIPAddress(string ip)
+        {
+            if (string.IsNullOrEmpty(ip))
+                return string.Empty;
+            int dot = ip.LastIndexOf('.');
+            return HttpUtility.HtmlEncode(dot > 0 ? ip.Substring(0, dot) + ".*" : ip);
+        }
     }
 }
