@@ -193,6 +193,11 @@ namespace SpaceBuilder.Forums.Tests
             Assert.DoesNotContain("移动主题", Item(moderator, reply));
             Assert.Contains("IP：", moderator);
 
+            string domain = (string)Site.Scalar("SELECT c.domain_name FROM clubs c JOIN forums f ON f.club_id = c.club_id WHERE f.section_id = @p0", forumID);
+            string club = SignedIn("moderator").Get("/Club/ShowThread.aspx?ClubDomainName=" + domain + "&ThreadID=" + threadID);
+            Assert.Contains("href=\"/Club/CreatePost.aspx?ClubDomainName=" + domain + "&amp;PostID=" + reply + "&amp;Quote=true\"", club);
+            Assert.Contains("href=\"/Club/MoveThread.aspx?ClubDomainName=" + domain + "&amp;ThreadID=" + threadID + "&amp;ReturnUrl=", club);
+
             Site.Scalar("UPDATE forum_threads SET is_locked = true WHERE thread_id = @p0", threadID);
             string locked = SignedIn("zhaoliu").Get(Url(threadID));
             Assert.Contains("post_button_locked.gif", Item(locked, reply));
