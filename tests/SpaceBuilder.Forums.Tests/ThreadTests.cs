@@ -99,7 +99,9 @@ namespace SpaceBuilder.Forums.Tests
         {
             int forumID = NewForum("阅读测试");
             int threadID = NewThread(forumID, "十一楼的主题", 10);
-            Site.Scalar("UPDATE users SET web_address = 'http://example.com/zhaoliu' WHERE user_id = 6");
+            int authorID = Count("INSERT INTO users (user_name, nick_name, web_address, signature) VALUES (@p0, '读者甲', 'http://example.com/reader', '一页一页地读') RETURNING user_id",
+                "reader" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Site.Scalar("UPDATE forum_posts SET user_id = @p1, author = '读者甲' WHERE thread_id = @p0 AND parent_id = 0", threadID, authorID);
             Site site = SignedIn("lisi");
 
             string page1 = site.Get(Url(threadID));
@@ -109,12 +111,13 @@ namespace SpaceBuilder.Forums.Tests
             string root = Item(page1, PostID(threadID, 0));
             Assert.Contains("<span class=\"floor\">楼主</span>", page1);
             Assert.Contains("<p>主题正文</p>", root);
-            Assert.Contains("alt=\"赵六\"", page1);
-            Assert.Contains("http://example.com/zhaoliu", page1);
+            Assert.Contains("alt=\"读者甲\"", page1);
+            Assert.Contains("<div class=\"username\">读者甲</div>", page1);
+            Assert.Contains("http://example.com/reader", page1);
+            Assert.Contains("<div class=\"signature\">一页一页地读</div>", root);
             Assert.Contains("<span class=\"floor\">10楼</span>", page1);
             Assert.DoesNotContain("11楼", page1);
             Assert.Matches("<div class=\"username\">李四</div>[\\s\\S]*?在线[\\s\\S]*?帖子：\\d+", page1);
-            Assert.Contains("<div class=\"signature\">有问题找版主</div>", site.Get(Url(1)).Replace("\r", ""));
 
             string page2 = site.Get(Url(threadID) + "&PageIndex=2");
             Assert.Contains("<span class=\"floor\">11楼</span>", page2);
