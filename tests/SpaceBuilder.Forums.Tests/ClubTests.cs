@@ -74,9 +74,9 @@ namespace SpaceBuilder.Forums.Tests
             return Regex.Matches(html, "class=\"subject\">\\s*<a [^>]*ThreadID=(\\d+)\"");
         }
 
-        static string ThreadTools(int threadID)
+        static string ClubThreadPage(int threadID)
         {
-            return "/Club/ThreadTools.aspx?ClubDomainName=books&ThreadID=" + threadID;
+            return "/Club/ShowThread.aspx?ClubDomainName=books&ThreadID=" + threadID;
         }
 
         // ---- 各项功能，经由页面 ----
@@ -161,10 +161,10 @@ namespace SpaceBuilder.Forums.Tests
         {
             int thread = NewThread(testForum.Value, 3, "张三");
             Site site = SignedIn("zhaoliu");
-            string html = site.Get(ThreadTools(thread));
+            string html = site.Get(ClubThreadPage(thread));
             Assert.Contains("value=\"Re:测试主题\"", html);
 
-            site.PostBack(ThreadTools(thread), html, new Dictionary<string, string> { { "PostBody", "说得好" } }, LinkTarget(html, "FeedbackSaveButton"));
+            site.PostBack(ClubThreadPage(thread), html, new Dictionary<string, string> { { "PostBody", "说得好" } }, LinkTarget(html, "FeedbackSaveButton"));
 
             Assert.Equal(HttpStatusCode.Found, site.Status);
             int post = Convert.ToInt32(Site.Scalar("SELECT max(post_id) FROM forum_posts WHERE thread_id = @p0", thread));
@@ -178,7 +178,7 @@ namespace SpaceBuilder.Forums.Tests
         {
             int thread = NewThread(testForum.Value, 3, "张三");
             int reply = NewReply(thread, 6, "赵六");
-            string back = ThreadTools(thread);
+            string back = ClubThreadPage(thread);
             string path = "/Club/DeletePost.aspx?ClubDomainName=books&PostID=" + reply + "&ReturnUrl=" + HttpUtility.UrlEncode(back);
             Site site = SignedIn("zhaoliu");
             string html = site.Get(path);
@@ -197,14 +197,14 @@ namespace SpaceBuilder.Forums.Tests
         {
             int thread = NewThread(testForum.Value, 3, "张三");
             Site site = SignedIn("wangwu");
-            string html = site.Get(ThreadTools(thread));
+            string html = site.Get(ClubThreadPage(thread));
             Assert.Contains("评分：还没有人评分", html);
 
-            string rated = site.PostBack(ThreadTools(thread), html, new Dictionary<string, string>(), LinkTarget(html, "RateFour"));
+            string rated = site.PostBack(ClubThreadPage(thread), html, new Dictionary<string, string>(), LinkTarget(html, "RateFour"));
             Assert.Contains("评分：4.0（1 人评分）", rated);
 
             // 再评不计
-            rated = site.PostBack(ThreadTools(thread), rated, new Dictionary<string, string>(), LinkTarget(rated, "RateZero"));
+            rated = site.PostBack(ClubThreadPage(thread), rated, new Dictionary<string, string>(), LinkTarget(rated, "RateZero"));
             Assert.Contains("评分：4.0（1 人评分）", rated);
             Assert.Equal(4, Convert.ToInt32(Site.Scalar("SELECT rate FROM ratings WHERE thread_id = @p0 AND user_id = 5", thread)));
         }
@@ -330,16 +330,16 @@ namespace SpaceBuilder.Forums.Tests
             foreach (string user in new[] { "lisi", "zhaoliu" })
             {
                 Site site = SignedIn(user);
-                string html = site.Get(ThreadTools(thread));
-                site.PostBack(ThreadTools(thread), html, new Dictionary<string, string>(), LinkTarget(html, user == "lisi" ? "RateFive" : "RateTwo"));
+                string html = site.Get(ClubThreadPage(thread));
+                site.PostBack(ClubThreadPage(thread), html, new Dictionary<string, string>(), LinkTarget(html, user == "lisi" ? "RateFive" : "RateTwo"));
             }
-            Assert.Contains("评分：3.5（2 人评分）", new Site().Get(ThreadTools(thread)));
+            Assert.Contains("评分：3.5（2 人评分）", new Site().Get(ClubThreadPage(thread)));
 
-            string byAuthor = SignedIn("zhangsan").Get(ThreadTools(thread));
+            string byAuthor = SignedIn("zhangsan").Get(ClubThreadPage(thread));
             Assert.DoesNotContain("RateFive", byAuthor);
             Assert.Contains("id=\"QuickFeedBack\"", byAuthor);
 
-            string byGuest = new Site().Get(ThreadTools(thread));
+            string byGuest = new Site().Get(ClubThreadPage(thread));
             Assert.DoesNotContain("RateFive", byGuest);
             Assert.DoesNotContain("QuickFeedBack", byGuest);
             Assert.Equal(2L, Count("SELECT count(*) FROM ratings WHERE thread_id = @p0", thread));

@@ -133,7 +133,7 @@ namespace SpaceBuilder.Forums.Tests
             member.SignIn("lisi");
             member.PostBack(path, member.GetAndAssertOk(path), F("PostBody", "<p>想回复</p>", "PostButton", "发 表"));
             Assert.Equal(HttpStatusCode.BadRequest, member.Status);
-            Assert.DoesNotContain("FeedbackSaveButton", member.Get("/QuickReply.aspx?ThreadID=" + threadID));
+            Assert.DoesNotContain("FeedbackSaveButton", member.Get("/ShowThread.aspx?ThreadID=" + threadID));
 
             Site moderator = new Site();
             moderator.SignIn("moderator");
@@ -199,7 +199,7 @@ namespace SpaceBuilder.Forums.Tests
             Site author = new Site();
             author.SignIn("zhangsan");
             int threadID = NewThread(author, B, "快速回复的主题");
-            string path = "/QuickReply.aspx?ThreadID=" + threadID;
+            string path = "/ShowThread.aspx?ThreadID=" + threadID;
 
             Site site = new Site();
             site.SignIn("lisi");

@@ -1,9 +1,9 @@
-<%@ Page Language="C#" MasterPageFile="~/Club/Club.master" %>
+<%@ Page Language="C#" MasterPageFile="~/Club/Club.master" ValidateRequest="false" %>
 <%@ Import Namespace="SpaceBuilder.Components" %>
 <%@ Import Namespace="SpaceBuilder.Forums.Components" %>
 <%@ Import Namespace="SpaceBuilder.Posts.Components" %>
 <script runat="server">
-    // 俱乐部主题的评分与快速回复；合并时这两个控件放到俱乐部的主题页 ShowThread.aspx 上
+    // 俱乐部的主题页：主题的帖子、评分与快速回复
     protected void Page_Load(object sender, EventArgs e)
     {
         if (!IsPostBack)
@@ -11,7 +11,6 @@
             ForumThread thread = ForumPosts.GetThread(SBContext.Current.ThreadID);
             if (thread == null)
                 throw new SBException(SBExceptionType.NullPost, "主题不存在");
-            ThreadSubject.Text = HttpUtility.HtmlEncode(thread.Subject);
             RateThread.Post = thread;
         }
     }
@@ -26,7 +25,7 @@
 </script>
 <asp:Content ContentPlaceHolderID="Main" runat="server">
     <SBForum:BreadCrumbForClub ShowHome="true" runat="server" />
-    <h2><asp:Literal ID="ThreadSubject" runat="server" /></h2>
+    <SBForum:ShowThread runat="server" />
     <div class="rating"><asp:Literal ID="RatingText" runat="server" /></div>
     <SBForum:RatePost ID="RateThread" runat="server" />
     <SBForum:QuickFeedback runat="server" />

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" MasterPageFile="~/Forum.master" ValidateRequest="false" %>
 <asp:Content ContentPlaceHolderID="Main" runat="server">
-    <div id="QuickFeedBack"><SBForum:QuickFeedBackInForum runat="server" /></div>
+    <SBForum:ShowThread runat="server" />
+    <SBForum:QuickFeedBackInForum runat="server" />
 </asp:Content>
