@@ -108,6 +108,8 @@ namespace SpaceBuilder.Forums.Controls
             if (wlContext.ForumID > 0)
             {
                 Forum forum = SpaceBuilder.Forums.Components.Forums.GetForum(wlContext.ForumID);
+                if (forum.ClubID != CurrentClub.ClubID)
+                    throw new SBException(SBExceptionType.AccessDenied, "您没有权限进行此操作");
                 sectionName.Text = forum.SectionName;
                 description.Text = forum.Description;
                 isSearchable.SelectedValue = forum.IsSearchable;
@@ -140,6 +142,8 @@ namespace SpaceBuilder.Forums.Controls
             if (wlContext.ForumID > 0)
             {
                 Forum forum = SpaceBuilder.Forums.Components.Forums.GetForum(wlContext.ForumID);
+                if (forum.ClubID != CurrentClub.ClubID)
+                    throw new SBException(SBExceptionType.AccessDenied, "您没有权限进行此操作");
                 PopulateForum(forum);
                 SpaceBuilder.Forums.Components.Forums.Update(forum);
                 statusMessage.MessageType = StatusMessageType.Success;

@@ -241,6 +241,16 @@ namespace SpaceBuilder.Forums.Tests
                 Assert.Contains(">作品欣赏</a>", html);
             }
 
+            // 读书会的圈主不能经由读书会编辑摄影俱乐部的论坛
+            Site books = SignedIn("lisi");
+            string own = books.Get(edit);
+            string foreign = "/Club/EditForum.aspx?ClubDomainName=books&ForumID=1";
+            Assert.DoesNotContain("器材讨论", books.Get(foreign));
+            Assert.Equal(HttpStatusCode.BadRequest, books.Status);
+            books.PostBack(foreign, own, new Dictionary<string, string> { { "SectionName", "被改名" }, { "SortOrder", "1" } }, LinkTarget(own, "SaveButton"));
+            Assert.Equal(HttpStatusCode.BadRequest, books.Status);
+            Assert.Equal("器材讨论", Site.Scalar("SELECT section_name FROM forums WHERE section_id = 1"));
+
             Site unknown = SignedIn("admin");
             Assert.Contains("您访问的俱乐部不存在", unknown.Get("/Club/ManageForums.aspx?ClubDomainName=nosuchclub"));
             Assert.Equal(HttpStatusCode.BadRequest, unknown.Status);
