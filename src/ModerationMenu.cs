@@ -236,6 +236,7 @@ namespace SpaceBuilder.Forums.Controls
         /// </summary>
         private void DeletePost_Click(object sender, EventArgs e)
         {
+            Permissions.AccessCheck(Forum, PermissionList.DeleteAnyPost, SBContext.Current.User, Post);
             if (Post.ParentID == ForumPost.BaseID)
             {
                 
@@ -269,6 +270,7 @@ namespace SpaceBuilder.Forums.Controls
         /// </summary>
         private void SetEssential_Click(object sender, EventArgs e)
         {
+            Permissions.AccessCheck(Forum, PermissionList.SetPostStatusFeatured, SBContext.Current.User);
             if (Post.ParentID == ForumPost.BaseID)
             {
                 ForumThread thread = ForumPosts.GetThread(Post.ThreadID);
@@ -307,6 +309,7 @@ namespace SpaceBuilder.Forums.Controls
         /// </summary>
         private void ApproveReply_Click(object sender, EventArgs e)
         {
+            Permissions.AccessCheck(Forum, PermissionList.DeleteAnyPost, SBContext.Current.User, Post);
             ForumPosts.ApprovePost(Post.PostID);
             this.Context.Response.Redirect(ForumUrls.Instance().ClubChannelReplyPost(clubDomainName, Post.PostID));
             this.Context.Response.End();
@@ -317,6 +320,7 @@ namespace SpaceBuilder.Forums.Controls
         /// </summary>
         private void ApproveEdit_Click(object sender, EventArgs e)
         {
+            Permissions.AccessCheck(Forum, PermissionList.DeleteAnyPost, SBContext.Current.User, Post);
             ForumPosts.ApprovePost(Post.PostID);
         }
         #endregion

@@ -265,6 +265,29 @@ namespace SpaceBuilder.Forums.Tests
         }
 
         [Fact]
+        public void ModerationClicksNeedTheRightsAtTheTimeOfTheClick()
+        {
+            int forumID = NewForum("撤销版主");
+            int threadID = NewThread(forumID, "撤销", 1);
+            int root = PostID(threadID, 0), reply = PostID(threadID, 1);
+            Site.Scalar("UPDATE forum_posts SET is_approved = false WHERE post_id = @p0", reply);
+            Site moderator = SignedIn("moderator");
+            string html = moderator.Get(Url(threadID));
+            string[] targets = { Target(html, reply, "DeletePost"), Target(html, root, "SetEssential"), Target(html, reply, "ApproveEdit") };
+
+            // 页面打开之后，老王不再是这个论坛的版主
+            Site.Scalar("DELETE FROM forum_moderators WHERE section_id = @p0", forumID);
+            foreach (string target in targets)
+            {
+                moderator.PostBack(Url(threadID), html, new Dictionary<string, string>(), target);
+                Assert.Equal(HttpStatusCode.BadRequest, moderator.Status);
+            }
+            Assert.Equal(2, Count("SELECT count(*) FROM forum_posts WHERE thread_id = @p0", threadID));
+            Assert.Equal(0, Count("SELECT count(*) FROM forum_threads WHERE thread_id = @p0 AND is_essential", threadID));
+            Assert.Equal(0, Count("SELECT count(*) FROM forum_posts WHERE post_id = @p0 AND is_approved", reply));
+        }
+
+        [Fact]
         public void PendingReplyShowsToItsAuthorAndModeratorsUntilApproved()
         {
             int threadID = NewThread(NewForum("审核测试"), "审核", 1);
