@@ -127,7 +127,7 @@ namespace SpaceBuilder.Forums.Controls
                     hlnkRecentSubject.NavigateUrl =
                         ForumUrls.Instance().ShowThreadGotoLastPost(forum.MostRecentThreadID, forum.MostRecentPostID);
                     hlnkRecentSubject.Text =
-                        StringUtils.Trim(forum.MostRecentPostSubject, 20);
+                        HttpUtility.HtmlEncode(StringUtils.Trim(forum.MostRecentPostSubject, 20));
                 }
                 #endregion
 

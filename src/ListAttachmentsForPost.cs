@@ -100,7 +100,7 @@ namespace SpaceBuilder.Forums.Controls {
 						}
 						Literal contentType = e.Item.FindControl("ContentType") as Literal;
 						if(contentType != null)
-							contentType.Text = attachment.ContentType;
+							contentType.Text = System.Web.HttpUtility.HtmlEncode(attachment.ContentType);
 
 						Literal contentLength = e.Item.FindControl("ContentSize") as Literal;
 						if(contentLength != null)
@@ -173,7 +173,7 @@ namespace SpaceBuilder.Forums.Controls {
 						}
 						Literal contentType = e.Item.FindControl("ContentType") as Literal;
 						if(contentType != null)
-							contentType.Text = attachment.ContentType;
+							contentType.Text = System.Web.HttpUtility.HtmlEncode(attachment.ContentType);
 
 						Literal contentLength = e.Item.FindControl("ContentSize") as Literal;
 						if(contentLength != null)

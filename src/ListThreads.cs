@@ -431,7 +431,7 @@ namespace SpaceBuilder.Forums.Controls
 					HyperLink ThemeTitle = e.Item.FindControl("ThemeTitle") as HyperLink;
 					if (ThemeTitle != null)
 					{
-						ThemeTitle.Text = forumThread.Subject;
+						ThemeTitle.Text = HttpUtility.HtmlEncode(forumThread.Subject);
 						ThemeTitle.NavigateUrl = ForumUrls.Instance().ShowThread(forumThread.ThreadID);
 					}
 					#endregion

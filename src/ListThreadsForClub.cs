@@ -463,7 +463,7 @@ namespace SpaceBuilder.Forums.Controls
                 HyperLink Subject = e.Item.FindControl("Subject") as HyperLink;
                 if (null != Subject)
                 {
-                    Subject.Text = thread.Subject.Trim(65);
+                    Subject.Text = WebUtils.HtmlEncode(thread.Subject.Trim(65));
                     Subject.NavigateUrl = ForumUrls.Instance().ClubChannelShowThread(sbContext.ClubDomainName, thread.ThreadID);
                     Subject.ToolTip = ForumConfiguration.Instance().EnablePostPreviewPopup ? HtmlUtils.StripAllTags(thread.Body).Trim(1000) : string.Empty;
                 }

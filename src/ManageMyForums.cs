@@ -300,11 +300,11 @@ namespace SpaceBuilder.Forums.Controls
                         {
                             if (DisplaySubjectLength > 0)
                             {
-                                lnkThread.Text = StringUtils.Trim(forumThread.Subject, (int)DisplaySubjectLength);
+                                lnkThread.Text = WebUtils.HtmlEncode(StringUtils.Trim(forumThread.Subject, (int)DisplaySubjectLength));
                                 lnkThread.ToolTip = forumThread.Subject;
                             }
                             else
-                                lnkThread.Text = forumThread.Subject;
+                                lnkThread.Text = WebUtils.HtmlEncode(forumThread.Subject);
                         }
 
                         HyperLink clubName = e.Item.FindControl("ClubName") as HyperLink;

@@ -74,7 +74,7 @@ namespace SpaceBuilder.Forums.Controls
 
                 oldSectionName.Text = threadToMoved.Forum.SectionName;
 
-                previewSubject.Text = threadToMoved.Subject;
+                previewSubject.Text = HttpUtility.HtmlEncode(threadToMoved.Subject);
 
                 previewBody.Text = StringUtils.Trim(threadToMoved.Body, 500);
 

@@ -535,7 +535,7 @@ namespace SpaceBuilder.Forums.Controls
 
                     if (themeTitle != null)
                     {
-                        themeTitle.Text = entity.Subject;
+                        themeTitle.Text = HttpUtility.HtmlEncode(entity.Subject);
                         themeTitle.NavigateUrl = ForumUrls.Instance().ShowThread(entity.ThreadID);
                     }
 

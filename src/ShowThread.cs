@@ -153,7 +153,7 @@ namespace SpaceBuilder.Forums.Controls
                     replayCount.Text = forumThread.ReplyCount.ToString();
 
                 if (threadSubject != null)
-                    threadSubject.Text = StringUtils.Trim(forumThread.Subject, 72);
+                    threadSubject.Text = WebUtils.HtmlEncode(StringUtils.Trim(forumThread.Subject, 72));
 
                 if (postSet != null && postSet.Posts.Count > 0)
                 {

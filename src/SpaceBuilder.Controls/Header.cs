@@ -15,7 +15,7 @@ namespace SpaceBuilder.Controls
         {
             Page page = context.Handler as Page;
             if (page != null && page.Header != null)
-                page.Title = title;
+                page.Title = HttpUtility.HtmlEncode(title);
         }
 
         /// <summary>

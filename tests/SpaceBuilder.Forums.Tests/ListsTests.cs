@@ -167,6 +167,21 @@ namespace SpaceBuilder.Forums.Tests
         }
 
         [Fact]
+        public void SubjectsWithMarkupShowAsTextInListsAndOnTheThreadPage()
+        {
+            Board board = new Board();
+            int thread = board.Thread("<i>斜体</i>", Zhangsan, 1);
+            Site.Scalar("UPDATE forum_posts SET body = '<p>正文</p>' WHERE thread_id = @p0", thread);
+
+            foreach (string path in new[] { "/ShowForumGroup.aspx?ClubID=" + board.ClubID, "/ShowForum.aspx?ForumID=" + board.ForumID, "/ShowThread.aspx?ThreadID=" + thread, "/User/Forums.aspx?UserDomainName=zhangsan" })
+            {
+                string html = new Site().Get(path);
+                Assert.Contains("&lt;i&gt;斜体&lt;/i&gt;", html);
+                Assert.DoesNotContain("<i>斜体", html);
+            }
+        }
+
+        [Fact]
         public void ThreadListsAcrossForumsAndForOneClub()
         {
             Board a = new Board(), b = new Board(owner: Lisi);

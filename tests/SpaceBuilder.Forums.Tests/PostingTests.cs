@@ -70,7 +70,7 @@ namespace SpaceBuilder.Forums.Tests
             return Int("SELECT post_id FROM forum_posts WHERE thread_id = @p0 AND parent_id = 0", threadID);
         }
 
-        static string Upload(Site site, string path, string fileName, string content)
+        static string Upload(Site site, string path, string fileName, string content, string contentType = "text/plain")
         {
             string html = site.Get(path);
             MultipartFormDataContent form = new MultipartFormDataContent();
@@ -78,7 +78,7 @@ namespace SpaceBuilder.Forums.Tests
                 form.Add(new StringContent(HttpUtility.HtmlDecode(m.Groups[2].Value)), m.Groups[1].Value);
             form.Add(new StringContent("上 传"), Site.FieldName(html, "UploadAttachmentButton"));
             ByteArrayContent file = new ByteArrayContent(Encoding.UTF8.GetBytes(content));
-            file.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("text/plain");
+            file.Headers.TryAddWithoutValidation("Content-Type", contentType);
             form.Add(file, Site.FieldName(html, "AttachmentFile"), fileName);
             return site.PostContent(path, form);
         }
@@ -228,7 +228,7 @@ namespace SpaceBuilder.Forums.Tests
             Assert.Equal("/UploadAttachment.aspx?PostMode=0&ForumID=" + A + "&PostID=-1", site.Location);
 
             string upload = site.Location;
-            string uploaded = Upload(site, upload, "first.txt", "first bytes");
+            string uploaded = Upload(site, upload, "first.txt", "first bytes", "text/plain<b>x</b>");
             Assert.Contains("window.parent.InsertContentToHtmlEditor('\\u003ca href=\\\"/Attachment.ashx?AttachmentGuid=", uploaded);
             Assert.Contains("url=" + list, uploaded);
             Upload(site, upload, "second.txt", "second bytes");
@@ -236,6 +236,7 @@ namespace SpaceBuilder.Forums.Tests
 
             string html = site.GetAndAssertOk(list);
             Assert.Contains(">first.txt</a>", html);
+            Assert.Contains("<td>text/plain&lt;b&gt;x&lt;/b&gt;</td>", html);
             Assert.Contains(">second.txt</a>", html);
             string delete = Regex.Match(html, "__doPostBack\\(&#39;([^&]*TempAttachmentsRepeater\\$ctl00\\$DeleteButton)").Groups[1].Value;
             html = site.PostBack(list, html, F(), delete);
