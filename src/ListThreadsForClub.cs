@@ -413,6 +413,13 @@ namespace SpaceBuilder.Forums.Controls
                     break;
             }
 
+            // 用户选择的排序优先于各模式的默认排序
+            if (sortBy != SortThreadsBy.None)
+            {
+                query.SortBy = sortBy;
+                query.SortOrder = sortOrder;
+            }
+
             pds = ForumPosts.GetThreads(query);
             if (pds.Records.Count > 0)
             {

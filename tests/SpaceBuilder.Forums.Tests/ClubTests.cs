@@ -103,7 +103,8 @@ namespace SpaceBuilder.Forums.Tests
 
             string sorted = site.PostBack(path, html, new Dictionary<string, string> { { "SortThreads", "4" }, { "SortOrder", "0" } }, LinkTarget(html, "RememberSettingsButton"));
             Assert.Equal(HttpStatusCode.OK, site.Status);
-            Assert.Equal(2, ThreadIDs(sorted).Count);
+            // 按回复数升序：主题 2（1 个回复）在主题 1（2 个回复）之前
+            Assert.Equal(new[] { "2", "1" }, new[] { ThreadIDs(sorted)[0].Groups[1].Value, ThreadIDs(sorted)[1].Groups[1].Value });
             Assert.Contains("<option selected=\"selected\" value=\"4\">回复数</option>", sorted);
             Assert.Contains("<option selected=\"selected\" value=\"0\">升序</option>", sorted);
         }
