@@ -122,7 +122,7 @@ namespace SpaceBuilder.Forums.Controls
 
 			if(HtmlUtils.StripAllTags(postBody.Text,true).Length>ForumConfiguration.Instance().MaxLengthPerReply){
 				replayCustomValidator.IsValid = false;
-                Context.Response.Redirect(sbContext.RawUrl, true);
+                return;
 			}
 			#region 保证正常
 			if(Page.IsValid)	{

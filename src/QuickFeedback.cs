@@ -133,7 +133,14 @@ namespace SpaceBuilder.Forums.Controls
 
             if (HtmlUtils.StripAllTags(postBody.Text, true).Length > ForumConfiguration.Instance().MaxLengthPerReply)
             {
-                this.Context.Response.Redirect(sbContext.RawUrl, true);
+                CustomValidator replayValidator = this.FindControl("ReplayCustomValidator") as CustomValidator;
+                if (replayValidator != null)
+                {
+                    replayValidator.ErrorMessage = string.Format("请您将字数限制在 {0} 以内", ForumConfiguration.Instance().MaxLengthPerReply);
+                    replayValidator.IsValid = false;
+                }
+
+                return;
             }
 
             if (Page.IsValid)

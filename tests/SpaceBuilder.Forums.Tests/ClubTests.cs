@@ -172,6 +172,14 @@ namespace SpaceBuilder.Forums.Tests
             Assert.Equal("/PermLink.ashx?EspecialUrlType=1&ClubDomainName=books&ThreadID=" + thread + "&PermPostID=" + post, site.Location);
             Assert.Equal(1L, Count("SELECT count(*) FROM forum_posts p JOIN forum_posts r ON r.post_id = p.parent_id AND r.parent_id = 0 "
                 + "WHERE p.post_id = @p0 AND p.user_id = 6 AND p.author = '赵六' AND p.subject = 'Re:测试主题' AND p.body = '说得好'", post));
+
+            // 超长的回复不保存，留在页面上并给出提示
+            html = site.Get(ClubThreadPage(thread));
+            string refused = site.PostBack(ClubThreadPage(thread), html, new Dictionary<string, string> { { "PostBody", new string('长', 10001) } }, LinkTarget(html, "FeedbackSaveButton"));
+            Assert.Equal(HttpStatusCode.OK, site.Status);
+            Assert.Contains("<li>请您将字数限制在 10000 以内</li>", refused);
+            Assert.Contains(new string('长', 10001), refused);
+            Assert.Equal(2L, Count("SELECT count(*) FROM forum_posts WHERE thread_id = @p0", thread));
         }
 
         [Fact]

@@ -211,8 +211,10 @@ namespace SpaceBuilder.Forums.Tests
             Assert.Equal("我的标题", Text("SELECT subject FROM forum_posts WHERE thread_id = @p0 AND parent_id <> 0", threadID));
 
             html = site.Get(path);
-            site.PostBack(path, html, F("PostBody", new string('长', 10001)), button);
-            Assert.Equal(path, site.Location);
+            string refused = site.PostBack(path, html, F("PostBody", new string('长', 10001)), button);
+            Assert.Equal(HttpStatusCode.OK, site.Status);
+            Assert.Contains("<li>请您将字数限制在 10000 以内</li>", refused);
+            Assert.Contains(new string('长', 10001), refused);
             Assert.Equal(1, Int("SELECT reply_count FROM v_forum_threads WHERE thread_id = @p0", threadID));
 
             Assert.DoesNotContain("FeedbackSaveButton", new Site().Get(path));
