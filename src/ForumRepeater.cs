@@ -38,7 +38,7 @@ namespace SpaceBuilder.Forums.Controls
                     this.Forums = Components.Forums.GetForumsByClubID(query);
                 }
             }
-            if (this.Forums.Count > 0)
+            if (this.Forums != null && this.Forums.Count > 0)
             {
                 this.DataSource = this.Forums;
             }

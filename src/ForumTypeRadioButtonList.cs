@@ -32,7 +32,7 @@ namespace SpaceBuilder.Forums.Controls
 		{
 			get
 			{
-				return (ForumType)int.Parse(base.SelectedValue);
+				return string.IsNullOrEmpty(base.SelectedValue) ? ForumType.All : (ForumType)int.Parse(base.SelectedValue);
 			}
 			set
 			{

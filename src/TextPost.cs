@@ -26,7 +26,8 @@ namespace SpaceBuilder.Forums.Controls
         /// </summary>
         protected override void OnPreRender(EventArgs e)
         {
-            ViewState["Post"] = SBContext.Current.PostID;
+            if (ViewState["Post"] == null)
+                ViewState["Post"] = SBContext.Current.PostID;
             if (this.Post == null)
                 return;
 
