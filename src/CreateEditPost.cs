@@ -121,6 +121,8 @@ namespace SpaceBuilder.Forums.Controls
                 }
 
                 ForumPost post = ForumPosts.GetPost(sbContext.PostID);
+                if (post == null)
+                    throw new SBException(SBExceptionType.NullPost);
                 currentForum = post.Forum;
                 Permissions.AccessCheck(currentForum, Permission.APPEDIT, sbContext.User, post);
 
@@ -193,6 +195,8 @@ namespace SpaceBuilder.Forums.Controls
                 this.PostMode = CreateEditPostMode.Reply;
 
                 ForumPost post = ForumPosts.GetPost(sbContext.PostID);
+                if (post == null)
+                    throw new SBException(SBExceptionType.NullPost);
                 currentForum = post.Forum;
 
                 Permissions.AccessCheck(currentForum, Permission.APPREPLY, sbContext.User, post);
@@ -423,12 +427,16 @@ namespace SpaceBuilder.Forums.Controls
 
                         newPost = ForumPosts.CreatePost(reply, sbContext.User);
                     }
+                    else
+                        throw new SBException(SBExceptionType.NullPost);
 
                     break;
 
                 case CreateEditPostMode.Edit:
                     //编辑帖子
                     ForumPost postNeedsUpdate = ForumPosts.GetPost(sbContext.PostID);
+                    if (postNeedsUpdate == null)
+                        throw new SBException(SBExceptionType.NullPost);
 
                     Permissions.AccessCheck(postNeedsUpdate.Forum, Permission.APPEDIT, sbContext.User, postNeedsUpdate);
 

@@ -210,7 +210,7 @@ namespace SpaceBuilder.Forums.Controls
             rssDoc.Channel = channel;
             channel.Items = items;
 
-            DateTime lastDateTime = threads.TotalRecords > 0 ? threads.Records[0].PostDate : DateTime.Now;
+            DateTime lastDateTime = threads.TotalRecords > 0 ? threads.Records[0].LastRepliedDate : DateTime.Now;
             return new CachedFeed(lastDateTime, null, rssDoc.ToXml());
         }
     }

@@ -94,7 +94,7 @@ namespace SpaceBuilder.Forums.Controls
             LinkButton btn = (LinkButton)sender;
 
             Rating rating = new Rating();
-            rating.ApplicationType = ApplicationType.Threads;
+            rating.ApplicationType = this.ApplicationType;
             rating.UserID = SBContext.Current.User.UserID;
             rating.Author = SBContext.Current.User.DisplayName;
             rating.ThreadID = Post.ThreadID;
