@@ -1,5 +1,5 @@
 /*
- * Lets a club administrator create a forum, or edit the one named by the request's forum ID.
+ * Lets a club administrator create a forum, or edit the club's own forum named by the request's forum ID.
  * AttachChildControls finds the skin's controls, BindData fills them on the first load only, and
  * PopulateForum reads them back when Save is clicked. Because binding is skipped on postback, the
  * user's edits survive to the save. Both Save and Cancel end the response with a redirect to the
