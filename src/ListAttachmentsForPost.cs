@@ -117,21 +117,21 @@ namespace SpaceBuilder.Forums.Controls {
 							if(ForumConfiguration.Instance().InlinedImageWidth!=-1 && attachment.Width > ForumConfiguration.Instance().InlinedImageWidth)	{
 								htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\"><img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" width=\\\"{2}\\\" /></a>",
 									ForumUrls.Instance().DownloadTempPostAttachment(attachment.AttachmentGuid),
-									attachment.FriendlyFileName,
+									System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName),
 									(object) ForumConfiguration.Instance().InlinedImageWidth);
 							}else if(ForumConfiguration.Instance().InlinedImageHeight!=-1 && attachment.Height>ForumConfiguration.Instance().InlinedImageHeight){
 								htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\"><img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" height=\\\"{2}\\\" /></a>",
 									ForumUrls.Instance().DownloadTempPostAttachment(attachment.AttachmentGuid),
-									attachment.FriendlyFileName,
+									System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName),
 									(object) ForumConfiguration.Instance().InlinedImageHeight);
 							}else			
 								htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\"><img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" /></a>",
 									ForumUrls.Instance().DownloadTempPostAttachment(attachment.AttachmentGuid),
-									attachment.FriendlyFileName);
+									System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName));
 						}else{
 							htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\">附件：{1}</a>", 
 								ForumUrls.Instance().DownloadTempPostAttachment(attachment.AttachmentGuid), 
-								attachment.FriendlyFileName);
+								System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName));
 						}
 
 						HyperLink insertLink = e.Item.FindControl("InsertIntoHtmlEditor") as HyperLink;
@@ -190,21 +190,21 @@ namespace SpaceBuilder.Forums.Controls {
 							if(ForumConfiguration.Instance().InlinedImageWidth!=-1 && attachment.Width > ForumConfiguration.Instance().InlinedImageWidth)	{
 								htmlContent = string.Format("<img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" width=\\\"{2}\\\" />", 
 									ForumUrls.Instance().DownloadPostAttachment(attachment.AttachmentID), 
-									attachment.FriendlyFileName,
+									System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName),
 									(object) ForumConfiguration.Instance().InlinedImageWidth );
 							}else if(ForumConfiguration.Instance().InlinedImageHeight!=-1 && attachment.Height>ForumConfiguration.Instance().InlinedImageHeight){
 								htmlContent = string.Format("<img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" height=\\\"{2}\\\" />", 
 									ForumUrls.Instance().DownloadPostAttachment(attachment.AttachmentID),
-									attachment.FriendlyFileName,
+									System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName),
 									(object) ForumConfiguration.Instance().InlinedImageHeight );
 							}else			
 								htmlContent = string.Format("<img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" />", 
 									ForumUrls.Instance().DownloadPostAttachment(attachment.AttachmentID),
-									attachment.FriendlyFileName);
+									System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName));
 						}else{
 							htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\">附件：{1}</a>", 
 								ForumUrls.Instance().DownloadPostAttachment(attachment.AttachmentID), 
-								attachment.FriendlyFileName);
+								System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName));
 						}
 
 						HyperLink insertLink = e.Item.FindControl("InsertIntoHtmlEditor") as HyperLink;

@@ -70,13 +70,14 @@ namespace SpaceBuilder.Forums.Tests
             return Int("SELECT post_id FROM forum_posts WHERE thread_id = @p0 AND parent_id = 0", threadID);
         }
 
-        static string Upload(Site site, string path, string fileName, string content, string contentType = "text/plain")
+        static string Upload(Site site, string path, string fileName, string content, string contentType = "text/plain", string saveAs = "")
         {
             string html = site.Get(path);
             MultipartFormDataContent form = new MultipartFormDataContent();
             foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
                 form.Add(new StringContent(HttpUtility.HtmlDecode(m.Groups[2].Value)), m.Groups[1].Value);
             form.Add(new StringContent("上 传"), Site.FieldName(html, "UploadAttachmentButton"));
+            form.Add(new StringContent(saveAs), Site.FieldName(html, "AttachmentSaveAsFileName"));
             ByteArrayContent file = new ByteArrayContent(Encoding.UTF8.GetBytes(content));
             file.Headers.TryAddWithoutValidation("Content-Type", contentType);
             form.Add(file, Site.FieldName(html, "AttachmentFile"), fileName);
@@ -230,19 +231,20 @@ namespace SpaceBuilder.Forums.Tests
             Assert.Equal("/UploadAttachment.aspx?PostMode=0&ForumID=" + A + "&PostID=-1", site.Location);
 
             string upload = site.Location;
-            string uploaded = Upload(site, upload, "first.txt", "first bytes", "text/plain<b>x</b>");
+            string uploaded = Upload(site, upload, "first.txt", "first bytes", "text/plain<b>x</b>", "first\\new.txt");
             Assert.Contains("window.parent.InsertContentToHtmlEditor('\\u003ca href=\\\"/Attachment.ashx?AttachmentGuid=", uploaded);
             Assert.Contains("url=" + list, uploaded);
             Upload(site, upload, "second.txt", "second bytes");
             Upload(site, upload, "third.txt", "third bytes");
 
             string html = site.GetAndAssertOk(list);
-            Assert.Contains(">first.txt</a>", html);
+            Assert.Contains(">first\\new.txt</a>", html);
+            Assert.Contains("附件：first\\\\new.txt&lt;/a>", html);
             Assert.Contains("<td>text/plain&lt;b&gt;x&lt;/b&gt;</td>", html);
             Assert.Contains(">second.txt</a>", html);
             string delete = Regex.Match(html, "__doPostBack\\(&#39;([^&]*TempAttachmentsRepeater\\$ctl00\\$DeleteButton)").Groups[1].Value;
             html = site.PostBack(list, html, F(), delete);
-            Assert.DoesNotContain(">first.txt</a>", html);
+            Assert.DoesNotContain(">first\\new.txt</a>", html);
             Assert.Contains(">third.txt</a>", html);
 
             int postID = RootPost(NewThread(site, A, "带附件的主题"));
