@@ -37,7 +37,7 @@ namespace SpaceBuilder.Forums.Controls
         Literal modeName;
         Repeater forumThemes;
         PostBackPager footPager;
-		private int displayItemCount = 20;
+		private int displayItemCount = ForumConfiguration.Instance().ThreadsPerPage;
 
 		public ThreadViewMode ThreadViewMode
 		{
@@ -95,6 +95,7 @@ namespace SpaceBuilder.Forums.Controls
             query.DisplayLocation = ForumDisplayLocation.PhotoFirst;
 
 			query.PageIndex = footPager.PageIndex;
+			query.PageSize = DisplayItemCount;
 			switch (ThreadViewMode)
 			{
 				case ThreadViewMode.Active:

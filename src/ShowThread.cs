@@ -40,7 +40,7 @@ namespace SpaceBuilder.Forums.Controls
 
         private int ThreadID = -1;
         private int PageIndex = -1;
-        private int displayItemCount = 20;
+        private int displayItemCount = SpaceBuilder.Forums.Configuration.ForumConfiguration.Instance().PostsPerPage;
         #endregion
 
         #region Overried Functions
@@ -136,6 +136,7 @@ namespace SpaceBuilder.Forums.Controls
                 ForumPostSetQuery query = new ForumPostSetQuery();
                 query.ThreadID = ThreadID;
                 query.PageIndex = headPager.PageIndex;
+                query.PageSize = DisplayItemCount;
                 query.SortBy = SortPostsBy.PostDate;
                 query.SortOrder = SortOrder.Ascending;
 
