@@ -111,27 +111,28 @@ namespace SpaceBuilder.Forums.Controls {
 							createDate.Text = Utils.Formatter.FormatDate(attachment.CreateDate);
 
                         string htmlContent;
+                        string scriptFileName = System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName);
                         //当temp附件是图片时
 						if(attachment.IsImage)	{
 							//根据图片大小的配置文件，设置显示大小
 							if(ForumConfiguration.Instance().InlinedImageWidth!=-1 && attachment.Width > ForumConfiguration.Instance().InlinedImageWidth)	{
 								htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\"><img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" width=\\\"{2}\\\" /></a>",
 									ForumUrls.Instance().DownloadTempPostAttachment(attachment.AttachmentGuid),
-									System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName),
+									scriptFileName,
 									(object) ForumConfiguration.Instance().InlinedImageWidth);
 							}else if(ForumConfiguration.Instance().InlinedImageHeight!=-1 && attachment.Height>ForumConfiguration.Instance().InlinedImageHeight){
 								htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\"><img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" height=\\\"{2}\\\" /></a>",
 									ForumUrls.Instance().DownloadTempPostAttachment(attachment.AttachmentGuid),
-									System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName),
+									scriptFileName,
 									(object) ForumConfiguration.Instance().InlinedImageHeight);
 							}else			
 								htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\"><img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" /></a>",
 									ForumUrls.Instance().DownloadTempPostAttachment(attachment.AttachmentGuid),
-									System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName));
+									scriptFileName);
 						}else{
 							htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\">附件：{1}</a>", 
 								ForumUrls.Instance().DownloadTempPostAttachment(attachment.AttachmentGuid), 
-								System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName));
+								scriptFileName);
 						}
 
 						HyperLink insertLink = e.Item.FindControl("InsertIntoHtmlEditor") as HyperLink;
@@ -184,27 +185,28 @@ namespace SpaceBuilder.Forums.Controls {
 							createDate.Text = Utils.Formatter.FormatDate(attachment.CreateDate);
 
                         string htmlContent;
+                        string scriptFileName = System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName);
                         //当附件是图片时
 						if(attachment.IsImage)	{
 							//根据图片大小的配置文件，设置显示大小
 							if(ForumConfiguration.Instance().InlinedImageWidth!=-1 && attachment.Width > ForumConfiguration.Instance().InlinedImageWidth)	{
 								htmlContent = string.Format("<img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" width=\\\"{2}\\\" />", 
 									ForumUrls.Instance().DownloadPostAttachment(attachment.AttachmentID), 
-									System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName),
+									scriptFileName,
 									(object) ForumConfiguration.Instance().InlinedImageWidth );
 							}else if(ForumConfiguration.Instance().InlinedImageHeight!=-1 && attachment.Height>ForumConfiguration.Instance().InlinedImageHeight){
 								htmlContent = string.Format("<img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" height=\\\"{2}\\\" />", 
 									ForumUrls.Instance().DownloadPostAttachment(attachment.AttachmentID),
-									System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName),
+									scriptFileName,
 									(object) ForumConfiguration.Instance().InlinedImageHeight );
 							}else			
 								htmlContent = string.Format("<img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" />", 
 									ForumUrls.Instance().DownloadPostAttachment(attachment.AttachmentID),
-									System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName));
+									scriptFileName);
 						}else{
 							htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\">附件：{1}</a>", 
 								ForumUrls.Instance().DownloadPostAttachment(attachment.AttachmentID), 
-								System.Web.HttpUtility.JavaScriptStringEncode(attachment.FriendlyFileName));
+								scriptFileName);
 						}
 
 						HyperLink insertLink = e.Item.FindControl("InsertIntoHtmlEditor") as HyperLink;
