@@ -129,16 +129,16 @@ namespace SpaceBuilder.Forums.Controls
                     this.CrumbNodes.Enqueue(base.GetAnchor("全部主题", forumUrls.ListThreadsByMode(ThreadViewMode.All)));
                     this.pageTitle = "全部主题" + Globals.BrowserTitleSeparator + this.pageTitle;
                     break;
-                case ThreadViewMode.Essence:
-                    this.CrumbNodes.Enqueue(base.GetAnchor("精华主题", forumUrls.ListThreadsByMode(ThreadViewMode.Essence)));
+                case ThreadViewMode.Essential:
+                    this.CrumbNodes.Enqueue(base.GetAnchor("精华主题", forumUrls.ListThreadsByMode(ThreadViewMode.Essential)));
                     this.pageTitle = "精华主题" + Globals.BrowserTitleSeparator + this.pageTitle;
                     break;
                 case ThreadViewMode.New:
                     this.CrumbNodes.Enqueue(base.GetAnchor("最新主题", forumUrls.ListThreadsByMode(ThreadViewMode.New)));
                     this.pageTitle = "最新主题" + Globals.BrowserTitleSeparator + this.pageTitle;
                     break;
-                case ThreadViewMode.Participate:
-                    this.CrumbNodes.Enqueue(base.GetAnchor("我参与的主题", forumUrls.ListThreadsByMode(ThreadViewMode.Participate)));
+                case ThreadViewMode.Participated:
+                    this.CrumbNodes.Enqueue(base.GetAnchor("我参与的主题", forumUrls.ListThreadsByMode(ThreadViewMode.Participated)));
                     this.pageTitle = "我参与的主题" + Globals.BrowserTitleSeparator + this.pageTitle;
                     break;
                 case ThreadViewMode.Unread:

@@ -175,36 +175,36 @@ namespace SpaceBuilder.Forums.Controls
         {
             switch (threadViewMode)
             {
-                case ThreadViewMode.ActiveList:
-                    CrumbNodes.Enqueue(GetAnchor("活跃的主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.ActiveList)));
+                case ThreadViewMode.Active:
+                    CrumbNodes.Enqueue(GetAnchor("活跃的主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.Active)));
                     pageTitle = "活跃的主题" + Globals.BrowserTitleSeparator + pageTitle;
                     break;
 
-                case ThreadViewMode.AllList:
-                    CrumbNodes.Enqueue(GetAnchor("全部主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.AllList)));
+                case ThreadViewMode.All:
+                    CrumbNodes.Enqueue(GetAnchor("全部主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.All)));
                     pageTitle = "全部主题" + Globals.BrowserTitleSeparator + pageTitle;
                     break;
 
-                case ThreadViewMode.BestList:
-                    CrumbNodes.Enqueue(GetAnchor("精华主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.BestList)));
+                case ThreadViewMode.Essential:
+                    CrumbNodes.Enqueue(GetAnchor("精华主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.Essential)));
                     pageTitle = "精华主题" + Globals.BrowserTitleSeparator + pageTitle;
                     break;
-                case ThreadViewMode.NewList:
-                    CrumbNodes.Enqueue(GetAnchor("最新主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.NewList)));
+                case ThreadViewMode.Recent:
+                    CrumbNodes.Enqueue(GetAnchor("最新主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.Recent)));
                     pageTitle = "最新主题" + Globals.BrowserTitleSeparator + pageTitle;
                     break;
-                case ThreadViewMode.MyThreads:
-                    CrumbNodes.Enqueue(GetAnchor("我参与的主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.MyThreads)));
+                case ThreadViewMode.Participated:
+                    CrumbNodes.Enqueue(GetAnchor("我参与的主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.Participated)));
                     pageTitle = "我参与的主题" + Globals.BrowserTitleSeparator + pageTitle;
                     break;
 
-                case ThreadViewMode.UnReadList:
-                    CrumbNodes.Enqueue(GetAnchor("未读的主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.UnReadList)));
+                case ThreadViewMode.Unread:
+                    CrumbNodes.Enqueue(GetAnchor("未读的主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.Unread)));
                     pageTitle = "未读的主题" + Globals.BrowserTitleSeparator + pageTitle;
                     break;
 
-                case ThreadViewMode.UnAnsweredList:
-                    CrumbNodes.Enqueue(GetAnchor("未解答的主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.UnAnsweredList)));
+                case ThreadViewMode.Unresolved:
+                    CrumbNodes.Enqueue(GetAnchor("未解答的主题", ForumUrls.Instance().ClubChannelListThreadsByMode(clubDomainName, ThreadViewMode.Unresolved)));
                     pageTitle = "未解答的主题" + Globals.BrowserTitleSeparator + pageTitle;
                     break;
             }

@@ -107,7 +107,7 @@ namespace SpaceBuilder.Forums.Controls
                     threads = ForumPosts.GetThreads(query);
                     break;
 
-                case ThreadViewMode.SuperiorThreads:
+                case ThreadViewMode.Essential:
                     //精华主题
                      query.IsEssential = true;
                     threads = ForumPosts.GetThreads(query);

@@ -18,7 +18,7 @@ namespace SpaceBuilder.Forums.Controls
             if (!SpaceBuilder.Configuration.SiteSettingsManager.GetSiteSettings().EnableRSS)
                 return;
 
-            if (this.Mode == SpaceBuilder.Posts.Components.ThreadViewMode.Default && sbContext.ForumID < 1)
+            if (this.Mode == SpaceBuilder.Posts.Components.ThreadViewMode.All && sbContext.ForumID < 1)
                 return;
 
             // 创建图片
@@ -53,7 +53,7 @@ namespace SpaceBuilder.Forums.Controls
                 if (modeObj != null)
                     return (SpaceBuilder.Posts.Components.ThreadViewMode)modeObj;
 
-                return SpaceBuilder.Posts.Components.ThreadViewMode.Default;
+                return SpaceBuilder.Posts.Components.ThreadViewMode.All;
             }
             set
             {

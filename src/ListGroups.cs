@@ -83,19 +83,19 @@ namespace SpaceBuilder.Forums.Controls
                 if (elitePost != null)
                 {
                     elitePost.Text = "精华主题";
-                    elitePost.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(ThreadViewMode.OnlyEssential);
+                    elitePost.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(ThreadViewMode.Essential);
                 }
 
                 if (mostRecentPost != null)
                 {
                     mostRecentPost.Text = "最新主题";
-                    mostRecentPost.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(ThreadViewMode.OrderByCreateDate);
+                    mostRecentPost.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(ThreadViewMode.Recent);
                 }
 
                 if (hotThemes != null)
                 {
                     hotThemes.Text = "热门主题";
-                    hotThemes.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(ThreadViewMode.OrderByHitTimes);
+                    hotThemes.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(ThreadViewMode.Hot);
                 }
 
                 if (myParticipatedThemes != null)
@@ -107,7 +107,7 @@ namespace SpaceBuilder.Forums.Controls
                     else
                     {
                         myParticipatedThemes.Text = "我参与的主题";
-                        myParticipatedThemes.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(ThreadViewMode.MyParticipated);
+                        myParticipatedThemes.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(ThreadViewMode.Participated);
                     }
 
                 }

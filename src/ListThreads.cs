@@ -133,7 +133,7 @@ namespace SpaceBuilder.Forums.Controls
 							allThemes.CssClass = "currentSelect";
 					}
 					break;
-				case ThreadViewMode.UnResolved:
+				case ThreadViewMode.Unresolved:
 					query.SortBy = SortThreadsBy.Subject;
 					query.SortOrder = SortOrder.Descending;
 					query.Status = ThreadStatus.UnResolved;
@@ -214,7 +214,7 @@ namespace SpaceBuilder.Forums.Controls
                     else
                     {
                         unResolvedThemes.Text = "未解决的主题";
-                        unResolvedThemes.NavigateUrl = ForumUrls.Instance().ShowForumGroup(clubID, ThreadViewMode.UnResolved);
+                        unResolvedThemes.NavigateUrl = ForumUrls.Instance().ShowForumGroup(clubID, ThreadViewMode.Unresolved);
                     }
                 }
 
@@ -274,7 +274,7 @@ namespace SpaceBuilder.Forums.Controls
                     else
                     {
                         unResolvedThemes.Text = "未解决的主题";
-                        unResolvedThemes.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(ThreadViewMode.UnResolved);
+                        unResolvedThemes.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(ThreadViewMode.Unresolved);
                     }
                 }
             }

@@ -191,7 +191,7 @@ namespace SpaceBuilder.Forums.Controls
                     forumName.Text = "热门主题";
 
                     break;
-                case ThreadViewMode.MostRecent:
+                case ThreadViewMode.Recent:
                     forumName.Text = "最新主题";
                     mostRecentButton.CssClass = "selectedToolbarButton";
                     break;
@@ -199,7 +199,7 @@ namespace SpaceBuilder.Forums.Controls
                     forumName.Text = "精华主题";
                     essentialButton.CssClass = "selectedToolbarButton";
                     break;
-                case ThreadViewMode.UnAnswered:
+                case ThreadViewMode.Unresolved:
                     forumName.Text = "未解决的主题";
 
                     unAnsweredButton.CssClass = "selectedToolbarButton";
@@ -210,7 +210,7 @@ namespace SpaceBuilder.Forums.Controls
 
                     break;
 
-                case ThreadViewMode.MyForums:
+                case ThreadViewMode.Participated:
                     forumName.Text = "我参与的主题";
 
                     myForumButton.CssClass = "selectedToolbarButton";
@@ -306,13 +306,13 @@ namespace SpaceBuilder.Forums.Controls
             {
                 allButton.NavigateUrl = ForumUrls.Instance().ClubChannelShowForum(sbContext.ClubDomainName, forumID);
 
-                mostRecentButton.NavigateUrl = ForumUrls.Instance().ClubChannelShowForum(sbContext.ClubDomainName, forumID, ThreadViewMode.MostRecent);
+                mostRecentButton.NavigateUrl = ForumUrls.Instance().ClubChannelShowForum(sbContext.ClubDomainName, forumID, ThreadViewMode.Recent);
 
                 essentialButton.NavigateUrl = ForumUrls.Instance().ClubChannelShowForum(sbContext.ClubDomainName, forumID, ThreadViewMode.Essential);
 
-                unAnsweredButton.NavigateUrl = ForumUrls.Instance().ClubChannelShowForum(sbContext.ClubDomainName, forumID, ThreadViewMode.UnAnswered);
+                unAnsweredButton.NavigateUrl = ForumUrls.Instance().ClubChannelShowForum(sbContext.ClubDomainName, forumID, ThreadViewMode.Unresolved);
 
-                myForumButton.NavigateUrl = ForumUrls.Instance().ClubChannelShowForum(sbContext.ClubDomainName, forumID, ThreadViewMode.MyForums);
+                myForumButton.NavigateUrl = ForumUrls.Instance().ClubChannelShowForum(sbContext.ClubDomainName, forumID, ThreadViewMode.Participated);
 
                 Forums.Components.Forum forum = Forums.Components.Forums.GetForum(forumID);
 
@@ -324,13 +324,13 @@ namespace SpaceBuilder.Forums.Controls
             {
                 allButton.NavigateUrl = ForumUrls.Instance().ClubChannelListThreadsByMode(sbContext.ClubDomainName, ThreadViewMode.All);
 
-                mostRecentButton.NavigateUrl = ForumUrls.Instance().ClubChannelListThreadsByMode(sbContext.ClubDomainName, ThreadViewMode.MostRecent);
+                mostRecentButton.NavigateUrl = ForumUrls.Instance().ClubChannelListThreadsByMode(sbContext.ClubDomainName, ThreadViewMode.Recent);
 
                 essentialButton.NavigateUrl = ForumUrls.Instance().ClubChannelListThreadsByMode(sbContext.ClubDomainName, ThreadViewMode.Essential);
 
-                unAnsweredButton.NavigateUrl = ForumUrls.Instance().ClubChannelListThreadsByMode(sbContext.ClubDomainName, ThreadViewMode.UnAnswered);
+                unAnsweredButton.NavigateUrl = ForumUrls.Instance().ClubChannelListThreadsByMode(sbContext.ClubDomainName, ThreadViewMode.Unresolved);
 
-                myForumButton.NavigateUrl = ForumUrls.Instance().ClubChannelListThreadsByMode(sbContext.ClubDomainName, ThreadViewMode.MyForums);
+                myForumButton.NavigateUrl = ForumUrls.Instance().ClubChannelListThreadsByMode(sbContext.ClubDomainName, ThreadViewMode.Participated);
 
                 if (!ForumConfiguration.Instance().EnableThreadStatus)
                     unAnsweredButton.Visible = false;
@@ -366,7 +366,7 @@ namespace SpaceBuilder.Forums.Controls
                     query.SortOrder = SortOrder.Descending;
                     break;
 
-                case ThreadViewMode.MostRecent:
+                case ThreadViewMode.Recent:
                     query.SortBy = SortThreadsBy.PostDate;
                     query.SortOrder = SortOrder.Descending;
                     break;
@@ -378,14 +378,14 @@ namespace SpaceBuilder.Forums.Controls
                     query.SortOrder = SortOrder.Descending;
                     break;
 
-                case ThreadViewMode.UnAnswered:
+                case ThreadViewMode.Unresolved:
                     query.SortBy = SortThreadsBy.None;
                     query.SortOrder = SortOrder.Descending;
 
                     query.Status = ThreadStatus.UnAnswered;
                     break;
 
-                case ThreadViewMode.MyForums:
+                case ThreadViewMode.Participated:
                     query.SortBy = SortThreadsBy.None;
                     query.SortOrder = SortOrder.Descending;
 

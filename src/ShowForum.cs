@@ -161,7 +161,7 @@ namespace SpaceBuilder.Forums.Controls
 
             if (!Page.IsPostBack)
             {
-                if (sbContext.User.IsAnonymous && ThreadViewMode == ThreadViewMode.MyParticipated)
+                if (sbContext.User.IsAnonymous && ThreadViewMode == ThreadViewMode.Participated)
                     PermissionBase.RedirectOrExcpetion(SBExceptionType.SelfOnly, "请先登录！");
                 
 
@@ -212,19 +212,19 @@ namespace SpaceBuilder.Forums.Controls
                 if (elitePost != null)
                 {
                     elitePost.Text = "精华主题";
-                    elitePost.NavigateUrl = ForumUrls.Instance().ShowForum(forum.SectionID, Posts.Components.ThreadViewMode.OnlyEssential);
+                    elitePost.NavigateUrl = ForumUrls.Instance().ShowForum(forum.SectionID, Posts.Components.ThreadViewMode.Essential);
                 }
 
                 if (hotThemes != null)
                 {
                     hotThemes.Text = "热门主题";
-                    hotThemes.NavigateUrl = ForumUrls.Instance().ShowForum(forum.SectionID, Posts.Components.ThreadViewMode.OrderByHitTimes);
+                    hotThemes.NavigateUrl = ForumUrls.Instance().ShowForum(forum.SectionID, Posts.Components.ThreadViewMode.Hot);
                 }
 
                 if (mostRecentPost != null)
                 {
                     mostRecentPost.Text = "最新主题";
-                    mostRecentPost.NavigateUrl = ForumUrls.Instance().ShowForum(forum.SectionID, Posts.Components.ThreadViewMode.OrderByCreateDate);
+                    mostRecentPost.NavigateUrl = ForumUrls.Instance().ShowForum(forum.SectionID, Posts.Components.ThreadViewMode.Recent);
                 }
 
                 if (myParticipatedThemes != null)
@@ -236,7 +236,7 @@ namespace SpaceBuilder.Forums.Controls
                     else
                     {
                         myParticipatedThemes.Text = "我参与的主题";
-                        myParticipatedThemes.NavigateUrl = ForumUrls.Instance().ShowForum(forum.SectionID, Posts.Components.ThreadViewMode.MyParticipated);
+                        myParticipatedThemes.NavigateUrl = ForumUrls.Instance().ShowForum(forum.SectionID, Posts.Components.ThreadViewMode.Participated);
                     }
 
                 }
@@ -310,11 +310,11 @@ namespace SpaceBuilder.Forums.Controls
 
                 switch (ThreadViewMode)
                 {
-                    case Posts.Components.ThreadViewMode.OrderByLastReplyDate:
+                    case Posts.Components.ThreadViewMode.Active:
                         fq.SortBy = SortThreadsBy.LastReplyDate;
                         fq.SortOrder = SpaceBuilder.Components.SortOrder.Descending;
                         break;
-                    case Posts.Components.ThreadViewMode.OrderByCreateDate:
+                    case Posts.Components.ThreadViewMode.Recent:
                         fq.SortBy = SortThreadsBy.PostDate;
                         fq.SortOrder = SpaceBuilder.Components.SortOrder.Descending;
 
@@ -322,7 +322,7 @@ namespace SpaceBuilder.Forums.Controls
                             mostRecentPost.CssClass = "currentSelect";
 
                         break;
-                    case ThreadViewMode.OnlyEssential:
+                    case ThreadViewMode.Essential:
                         fq.IsEssential = true;
                         fq.SortBy = SortThreadsBy.None;
                         fq.SortOrder = SpaceBuilder.Components.SortOrder.Descending;
@@ -347,7 +347,7 @@ namespace SpaceBuilder.Forums.Controls
                             unResolvedThemes.CssClass = "currentSelect";
 
                         break;
-                    case ThreadViewMode.MyParticipated:
+                    case ThreadViewMode.Participated:
                         fq.SortBy = SortThreadsBy.None;
                         fq.SortOrder = SpaceBuilder.Components.SortOrder.Descending;
                         fq.UserID = sbContext.User.UserID;
@@ -357,7 +357,7 @@ namespace SpaceBuilder.Forums.Controls
                             myParticipatedThemes.CssClass = "currentSelect";
 
                         break;
-                    case ThreadViewMode.OrderByHitTimes:
+                    case ThreadViewMode.Hot:
                         fq.SortBy = SortThreadsBy.HitTimes;
                         fq.SortOrder = SpaceBuilder.Components.SortOrder.Descending;
 

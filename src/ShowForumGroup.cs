@@ -81,7 +81,7 @@ namespace SpaceBuilder.Forums.Controls
                     if (elitePost != null)
                     {
                         elitePost.Text = "精华主题";
-                        elitePost.NavigateUrl = ForumUrls.Instance().ShowForumGroup(clubID,ThreadViewMode.Elite);
+                        elitePost.NavigateUrl = ForumUrls.Instance().ShowForumGroup(clubID,ThreadViewMode.Essential);
                     }
 
                     // 热门主题
@@ -95,7 +95,7 @@ namespace SpaceBuilder.Forums.Controls
                     if (mostRecentPost != null)
                     {
                         mostRecentPost.Text = "最新主题";
-                        mostRecentPost.NavigateUrl = ForumUrls.Instance().ShowForumGroup(clubID,ThreadViewMode.MostRecent);
+                        mostRecentPost.NavigateUrl = ForumUrls.Instance().ShowForumGroup(clubID,ThreadViewMode.Recent);
                     }
 
                     // 我参与的主题
@@ -108,7 +108,7 @@ namespace SpaceBuilder.Forums.Controls
                         else
                         {
                             myParticipatedThemes.Text = "我参与的主题";
-                            myParticipatedThemes.NavigateUrl = ForumUrls.Instance().ShowForumGroup(clubID,ThreadViewMode.MyParticipated);
+                            myParticipatedThemes.NavigateUrl = ForumUrls.Instance().ShowForumGroup(clubID,ThreadViewMode.Participated);
                         }
                     }
 
@@ -120,7 +120,7 @@ namespace SpaceBuilder.Forums.Controls
                         else
                         {
                             unResolvedThemes.Text = "未解决的主题";
-                            unResolvedThemes.NavigateUrl = ForumUrls.Instance().ShowForumGroup(clubID,ThreadViewMode.UnResolved);
+                            unResolvedThemes.NavigateUrl = ForumUrls.Instance().ShowForumGroup(clubID,ThreadViewMode.Unresolved);
                         }
                     }
 

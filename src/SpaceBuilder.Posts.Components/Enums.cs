@@ -1,47 +1,26 @@
 namespace SpaceBuilder.Posts.Components
 {
     /// <summary>
-    /// 主题列表的查看方式；同一含义的各个名称取同一个值
+    /// 主题列表的查看方式
     /// </summary>
     public enum ThreadViewMode
     {
         /// <summary>全部主题</summary>
         All = 0,
-        AllList = All,
-        Default = All,
         /// <summary>活跃的主题：按最后回复排序</summary>
         Active = 1,
-        ActiveList = Active,
-        OrderByLastReplyDate = Active,
         /// <summary>最新主题：按发布时间排序</summary>
         Recent = 2,
-        MostRecent = Recent,
-        OrderByCreateDate = Recent,
-        NewList = Recent,
         /// <summary>精华主题</summary>
         Essential = 3,
-        OnlyEssential = Essential,
-        Elite = Essential,
-        Essence = Essential,
-        BestList = Essential,
-        SuperiorThreads = Essential,
         /// <summary>热门主题</summary>
         Hot = 4,
-        OrderByHitTimes = Hot,
         /// <summary>未解决的主题</summary>
         Unresolved = 5,
-        UnResolved = Unresolved,
-        UnAnswered = Unresolved,
-        UnAnsweredList = Unresolved,
         /// <summary>我参与的主题</summary>
         Participated = 6,
-        MyParticipated = Participated,
-        Participate = Participated,
-        MyThreads = Participated,
-        MyForums = Participated,
         /// <summary>未读的主题</summary>
         Unread = 7,
-        UnReadList = Unread,
         /// <summary>未回复的主题</summary>
         New = 8,
         /// <summary>匿名主题</summary>
