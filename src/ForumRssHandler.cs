@@ -92,7 +92,7 @@ namespace SpaceBuilder.Forums.Controls
             query.IgnorePaging = true;
             query.SortOrder = SortOrder.Descending;
             query.SortBy = SortThreadsBy.ThreadID;
-            query.Status = ThreadStatus .All;
+            query.Status = ThreadStatus.None;
 
             switch (mode)
             {

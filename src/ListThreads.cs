@@ -99,7 +99,7 @@ namespace SpaceBuilder.Forums.Controls
 			switch (ThreadViewMode)
 			{
 				case ThreadViewMode.Active:
-					query.SortBy = SortThreadsBy.MostRecentPosts;
+					query.SortBy = SortThreadsBy.LastReplyDate;
 					query.SortOrder = SortOrder.Descending;
 					break;
 				case ThreadViewMode.Recent:
@@ -124,7 +124,7 @@ namespace SpaceBuilder.Forums.Controls
 					}
 					break;
 				case ThreadViewMode.All:
-					query.SortBy = SortThreadsBy.MostRecentPosts;
+					query.SortBy = SortThreadsBy.LastReplyDate;
 					query.SortOrder = SortOrder.Descending;
 					if (modeName != null)
 					{
@@ -136,7 +136,7 @@ namespace SpaceBuilder.Forums.Controls
 				case ThreadViewMode.Unresolved:
 					query.SortBy = SortThreadsBy.Subject;
 					query.SortOrder = SortOrder.Descending;
-					query.Status = ThreadStatus.UnResolved;
+					query.Status = ThreadStatus.NotAnswered;
 					if (modeName != null)
 					{
 						modeName.Text = "未解决的主题";
@@ -368,13 +368,13 @@ namespace SpaceBuilder.Forums.Controls
 							case ThreadStatus.Lock:
 								StatusHelper.Visible = false;
 								break;
-							case ThreadStatus.NotTracked:
+							case ThreadStatus.NotSet:
 								StatusHelper.Visible = false;
 								break;
-							case ThreadStatus.Resolved:
+							case ThreadStatus.Answered:
 								StatusHelper.Text = "已解决";
 								break;
-							case ThreadStatus.UnResolved:
+							case ThreadStatus.NotAnswered:
 								StatusHelper.Text = "未解决";
 								break;
 						}

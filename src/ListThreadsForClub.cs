@@ -382,7 +382,7 @@ namespace SpaceBuilder.Forums.Controls
                     query.SortBy = SortThreadsBy.None;
                     query.SortOrder = SortOrder.Descending;
 
-                    query.Status = ThreadStatus.UnAnswered;
+                    query.Status = ThreadStatus.NotAnswered;
                     break;
 
                 case ThreadViewMode.Participated:
@@ -401,7 +401,7 @@ namespace SpaceBuilder.Forums.Controls
 
 
                 case ThreadViewMode.All:
-                    query.SortBy = SortThreadsBy.LastRepliedDate;
+                    query.SortBy = SortThreadsBy.LastReplyDate;
                     query.SortOrder = SortOrder.Descending;
 
                     break;
@@ -485,17 +485,17 @@ namespace SpaceBuilder.Forums.Controls
 
                             break;
 
-                        case ThreadStatus.Unknown:
+                        case ThreadStatus.NotSet:
                             statusHelper.Visible = false;
 
                             break;
 
-                        case ThreadStatus.Resolved:
+                        case ThreadStatus.Answered:
                             statusHelper.Text = "已解决";
 
                             break;
 
-                        case ThreadStatus.UnAnswered:
+                        case ThreadStatus.NotAnswered:
                             statusHelper.Text = "未解决";
 
                             break;

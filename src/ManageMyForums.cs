@@ -195,7 +195,7 @@ namespace SpaceBuilder.Forums.Controls
             else
                 ftQuery.UserFilter = ThreadUsersFilter.Replayer;
 
-            ftQuery.SortBy = SortThreadsBy.CreatedDate;
+            ftQuery.SortBy = SortThreadsBy.PostDate;
             ftQuery.SortOrder = SortOrder.Descending;
 
             ftQuery.PublicShow = false;

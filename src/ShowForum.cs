@@ -341,7 +341,7 @@ namespace SpaceBuilder.Forums.Controls
                     case ThreadViewMode.Unresolved:
                         fq.SortBy = SortThreadsBy.None;
                         fq.SortOrder = SpaceBuilder.Components.SortOrder.Descending;
-                        fq.Status = ThreadStatus.Unresolved;
+                        fq.Status = ThreadStatus.NotAnswered;
 
                         if (unResolvedThemes != null)
                             unResolvedThemes.CssClass = "currentSelect";
@@ -522,10 +522,10 @@ namespace SpaceBuilder.Forums.Controls
                             case ThreadStatus.None:
                                 statusHelper.Visible = false;
                                 break;
-                            case ThreadStatus.Solved:
+                            case ThreadStatus.Answered:
                                 statusHelper.Text = "已解决";
                                 break;
-                            case ThreadStatus.Unresolved:
+                            case ThreadStatus.NotAnswered:
                                 statusHelper.Text = "未解决";
                                 break;
                         }

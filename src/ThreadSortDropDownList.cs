@@ -16,9 +16,9 @@ namespace SpaceBuilder.Forums.Controls
             // Items are shown in the order added, and each value can be parsed back by the typed
             // SelectedValue.
             Items.Add(new ListItem("最后更新日期", ((int)SortThreadsBy.EditDate).ToString()));
-            Items.Add(new ListItem("主题发布日期", ((int)SortThreadsBy.ThreadPostDate).ToString()));
+            Items.Add(new ListItem("主题发布日期", ((int)SortThreadsBy.PostDate).ToString()));
             Items.Add(new ListItem("回复数", ((int)SortThreadsBy.ReplyCount).ToString()));
-            Items.Add(new ListItem("人气值", ((int)SortThreadsBy.ViewCount).ToString()));
+            Items.Add(new ListItem("人气值", ((int)SortThreadsBy.HitTimes).ToString()));
             Items.Add(new ListItem("投票数", ((int)SortThreadsBy.VoteCount).ToString())); 
 
             SkinID = "Common";

@@ -33,20 +33,12 @@ namespace SpaceBuilder.Posts.Components
     public enum ThreadStatus
     {
         None = 0,
-        All = None,
         /// <summary>未设置</summary>
         NotSet = 1,
-        NotTracked = NotSet,
-        Unknown = NotSet,
         /// <summary>已解决</summary>
         Answered = 2,
-        Resolved = Answered,
-        Solved = Answered,
         /// <summary>未解决</summary>
         NotAnswered = 3,
-        UnResolved = NotAnswered,
-        Unresolved = NotAnswered,
-        UnAnswered = NotAnswered,
         /// <summary>已锁定</summary>
         Lock = 4,
         /// <summary>没有回复</summary>
@@ -61,15 +53,10 @@ namespace SpaceBuilder.Posts.Components
         None = 0,
         /// <summary>最后回复时间</summary>
         LastReplyDate = 1,
-        LastRepliedDate = LastReplyDate,
-        MostRecentPosts = LastReplyDate,
         /// <summary>发布时间</summary>
         PostDate = 2,
-        CreatedDate = PostDate,
-        ThreadPostDate = PostDate,
         /// <summary>点击数</summary>
         HitTimes = 3,
-        ViewCount = HitTimes,
         ReplyCount = 4,
         VoteCount = 5,
         ThreadID = 6,
