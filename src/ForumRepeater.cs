@@ -226,7 +226,7 @@ namespace SpaceBuilder.Forums.Controls
             {
                 object o = this.ViewState["ActiveStatus"];
                 if (o != null) return (ActiveStatus)o;
-                else return ActiveStatus.Enabled;
+                else return ActiveStatus.Active;
             }
             set
             {

@@ -88,7 +88,7 @@ namespace SpaceBuilder.Forums.Controls
             if (ForumID > 0)
                 query.ForumID = ForumID;
             query.PageSize = ForumConfiguration.Instance().RssDefaultThreadsPerFeed;
-            query.ForumType = ForumType.Threaded;
+            query.ForumType = ForumType.NormalForum;
             query.IgnorePaging = true;
             query.SortOrder = SortOrder.Descending;
             query.SortBy = SortThreadsBy.ThreadID;
@@ -142,11 +142,11 @@ namespace SpaceBuilder.Forums.Controls
                     throw new SBException(SBExceptionType.SBDataNotFind, "The forum could not be found");
 
                 channel.Title = WebUtils.HtmlDecode(forum.SectionName);
-                if (forum.DisplayLocation == ForumDisplayLocation.ClubPage)
+                if (forum.DisplayLocation == ForumDisplayLocation.ClubDomain)
                 {
                     channel.Link = FormatUrl(ForumUrls.Instance().ClubChannelShowForum(forum.ClubDomainName, forum.SectionID));
                 }
-                else if (forum.DisplayLocation == ForumDisplayLocation.SiteForum)
+                else if (forum.DisplayLocation == ForumDisplayLocation.Forum)
                 {
                     channel.Link = FormatUrl(ForumUrls.Instance().ShowForum(forum.SectionID));
                 }
@@ -176,12 +176,12 @@ namespace SpaceBuilder.Forums.Controls
             {
                 RssItem rssItem = new RssItem();
                 rssItem.Title = WebUtils.HtmlDecode(thread.Subject);
-                if (thread.Forum.DisplayLocation == ForumDisplayLocation.ClubPage)
+                if (thread.Forum.DisplayLocation == ForumDisplayLocation.ClubDomain)
                 {
                     rssItem.Link = FormatUrl(ForumUrls.Instance().ClubChannelShowThread(thread.Forum.ClubDomainName, thread.ThreadID));
                     rssItem.Comments = FormatUrl(ForumUrls.Instance().ClubChannelReplyPost(thread.Forum.ClubDomainName, thread.PostID));
                 }
-                else if (thread.Forum.DisplayLocation == ForumDisplayLocation.SiteForum)
+                else if (thread.Forum.DisplayLocation == ForumDisplayLocation.Forum)
                 {
                     rssItem.Link = FormatUrl(ForumUrls.Instance().ShowThread(thread.ThreadID));
                     rssItem.Comments = FormatUrl(ForumUrls.Instance().ReplyPost(thread.PostID));

@@ -22,7 +22,7 @@ namespace SpaceBuilder.Forums.Controls
 			{
 				Items.Clear();
 
-				this.Items.Add(new ListItem(MiroVel.Utils.ValueHelper.SafeWordValue(Wordbook.Instance().ForumTypes, ForumType.Normal, string.Empty), ((int)ForumType.Normal).ToString()));
+				this.Items.Add(new ListItem(MiroVel.Utils.ValueHelper.SafeWordValue(Wordbook.Instance().ForumTypes, ForumType.NormalForum, string.Empty), ((int)ForumType.NormalForum).ToString()));
 				this.RepeatDirection = RepeatDirection.Horizontal;
 				this.DataBind();
 			}

@@ -145,10 +145,10 @@ namespace SpaceBuilder.Forums.Controls
                             ForumQuery fq = new ForumQuery();
 
                             fq.ClubID = forumGroup.ClubID;
-                            fq.ForumType = Components.ForumType.ForumGroup;
+                            fq.ForumType = Components.ForumType.NormalForum;
                             fq.OnlyTopLevel = true;
-                            fq.ActiveStatus = ActiveStatus.ActiveNormal;
-                            fq.SortBy = SortSectionsBy.Namespace;
+                            fq.ActiveStatus = ActiveStatus.Active;
+                            fq.SortBy = SortSectionsBy.DisplayOrder;
 
                             var forums = SpaceBuilder.Forums.Components.Forums.GetForumsByClubID(fq);
 

@@ -92,7 +92,7 @@ namespace SpaceBuilder.Forums.Controls
             if(clubID > 0)
                 query.ClubID = clubID;
 
-            query.DisplayLocation = ForumDisplayLocation.PhotoFirst;
+            query.DisplayLocation = ForumDisplayLocation.All;
 
 			query.PageIndex = footPager.PageIndex;
 			query.PageSize = DisplayItemCount;
@@ -149,7 +149,7 @@ namespace SpaceBuilder.Forums.Controls
 						query.SortBy = SortThreadsBy.Subject;
 						query.SortOrder = SortOrder.Descending;
 						query.UserID = sbContext.User.UserID;
-						query.UserFilter = ThreadUsersFilter.ParticipatedUsers;
+						query.UserFilter = ThreadUsersFilter.Participants;
 					if (modeName != null)
 					{
 						modeName.Text = "我参与的主题";

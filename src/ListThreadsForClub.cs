@@ -235,7 +235,7 @@ namespace SpaceBuilder.Forums.Controls
                 forumName.Text = f.SectionName;
 
                 //获取子论坛
-                System.Collections.Generic.IList<Forum> childs = Forums.Components.Forums.GetChildForums(forumID, ActiveStatus.Active, SortSectionsBy.Instance);
+                System.Collections.Generic.IList<Forum> childs = Forums.Components.Forums.GetChildForums(forumID, ActiveStatus.Active, SortSectionsBy.DisplayOrder);
                 //绑定子论坛
                 if (null != childs && childs.Count > 0)
                 {
@@ -347,7 +347,7 @@ namespace SpaceBuilder.Forums.Controls
             }
             else
             {
-                query.ForumType = ForumType.ClubOnly;
+                query.ForumType = ForumType.NormalForum;
 
                 if (null != noThreadsToDisplay)
                     noThreadsToDisplay.Text = "没有主题：选择左下方的某个论坛版块发起主题，也可能是没有满足您的“显示选项”的主题";
@@ -390,7 +390,7 @@ namespace SpaceBuilder.Forums.Controls
                     query.SortOrder = SortOrder.Descending;
 
                     query.UserID = sbContext.User.UserID;
-                    query.UserFilter = ThreadUsersFilter.InvolvedUser;
+                    query.UserFilter = ThreadUsersFilter.Participants;
                     break;
 
                 case ThreadViewMode.Unread:

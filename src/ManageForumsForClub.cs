@@ -75,11 +75,11 @@ namespace SpaceBuilder.Forums.Controls
             createButton.NavigateUrl = ForumUrls.Instance().ClubForumEdit(CurrentClub.DomainName, -1);
 
             ForumQuery forumQuery = new ForumQuery();
-            forumQuery.ForumType = ForumType.Section;
+            forumQuery.ForumType = ForumType.NormalForum;
             forumQuery.ClubID = CurrentClub.ClubID;
             forumQuery.ActiveStatus = ActiveStatus.All;
             forumQuery.OrganizeOption = ForumsOrganizeOption.OrganizeByTree;
-            forumQuery.SortBy = SortSectionsBy.SortOrder;
+            forumQuery.SortBy = SortSectionsBy.DisplayOrder;
 
             IList<Forum> rootForums = SpaceBuilder.Forums.Components.Forums.GetForumsByClubID(forumQuery);
 
@@ -182,11 +182,11 @@ namespace SpaceBuilder.Forums.Controls
         private bool IsForumOfCurrentClub(int sectionID)
         {
             ForumQuery forumQuery = new ForumQuery();
-            forumQuery.ForumType = ForumType.Section;
+            forumQuery.ForumType = ForumType.NormalForum;
             forumQuery.ClubID = CurrentClub.ClubID;
             forumQuery.ActiveStatus = ActiveStatus.All;
             forumQuery.OrganizeOption = ForumsOrganizeOption.OrganizeByTree;
-            forumQuery.SortBy = SortSectionsBy.SortOrder;
+            forumQuery.SortBy = SortSectionsBy.DisplayOrder;
 
             IList<Forum> clubForums = SpaceBuilder.Forums.Components.Forums.GetForumsByClubID(forumQuery);
             if (clubForums == null)

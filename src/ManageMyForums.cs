@@ -193,7 +193,7 @@ namespace SpaceBuilder.Forums.Controls
             if (IsSponsor)
                 ftQuery.UserFilter = ThreadUsersFilter.Author;
             else
-                ftQuery.UserFilter = ThreadUsersFilter.Replayer;
+                ftQuery.UserFilter = ThreadUsersFilter.Participants;
 
             ftQuery.SortBy = SortThreadsBy.PostDate;
             ftQuery.SortOrder = SortOrder.Descending;

@@ -19,7 +19,7 @@ namespace SpaceBuilder.Forums.Controls
                 return;
 
             // member signatures
-            if (Post.Forum.ForumType == ForumType.Forum && SiteSettingsManager.GetSiteSettings().AllowUserSignatures)
+            if (Post.Forum.ForumType == ForumType.NormalForum && SiteSettingsManager.GetSiteSettings().AllowUserSignatures)
             {
                 this.Text = Globals.FormatSignature(Post.User.SignatureForForum);
             }

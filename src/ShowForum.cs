@@ -182,7 +182,7 @@ namespace SpaceBuilder.Forums.Controls
 
                 if (forum.ChildCount > 0)
                 {
-                    fs = SpaceBuilder.Forums.Components.Forums.GetChildForums(forumID, ActiveStatus.ActiveNormal, SortSectionsBy.DisplayOrder);
+                    fs = SpaceBuilder.Forums.Components.Forums.GetChildForums(forumID, ActiveStatus.Active, SortSectionsBy.DisplayOrder);
                     if (fs != null && fs.Count > 0)
                     {
                         if (froumSectionName != null)

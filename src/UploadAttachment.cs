@@ -20,7 +20,7 @@ namespace SpaceBuilder.Forums.Controls
     public class UploadAttachment : TemplatedWebControl
     {
         SBContext sbContext = SBContext.Current;
-        private CreateEditPostMode postMode = CreateEditPostMode.CreateForNewPost;
+        private CreateEditPostMode postMode = CreateEditPostMode.New;
 
         protected override void OnInit(EventArgs e)
         {
@@ -61,7 +61,7 @@ namespace SpaceBuilder.Forums.Controls
 
             this.EnsureChildControls();
 
-            PostMode = (CreateEditPostMode)sbContext.GetIntFromQueryString("PostMode", (int)CreateEditPostMode.CreateForNewPost);
+            PostMode = (CreateEditPostMode)sbContext.GetIntFromQueryString("PostMode", (int)CreateEditPostMode.New);
         }
 
         protected override void OnPreRender(EventArgs e)

@@ -1,19 +1,13 @@
 namespace SpaceBuilder.Forums.Components
 {
     /// <summary>
-    /// 论坛的类型；俱乐部里创建的论坛都是普通论坛，其余名称都指它
+    /// 论坛的类型；俱乐部里创建的论坛都是普通论坛
     /// </summary>
     public enum ForumType
     {
         /// <summary>不限</summary>
         All = 0,
-        NormalForum = 1,
-        Normal = NormalForum,
-        Forum = NormalForum,
-        Section = NormalForum,
-        ClubOnly = NormalForum,
-        ForumGroup = NormalForum,
-        Threaded = NormalForum
+        NormalForum = 1
     }
 
     /// <summary>
@@ -22,13 +16,11 @@ namespace SpaceBuilder.Forums.Components
     public enum ForumDisplayLocation
     {
         /// <summary>不限</summary>
-        PhotoFirst = 0,
+        All = 0,
         /// <summary>俱乐部频道里的论坛</summary>
         ClubDomain = 1,
-        ClubPage = ClubDomain,
         /// <summary>站点论坛</summary>
-        Forum = 2,
-        SiteForum = Forum
+        Forum = 2
     }
 }
 
@@ -41,7 +33,6 @@ namespace SpaceBuilder.Forums.Components
     {
         /// <summary>发布主题</summary>
         New = 0,
-        CreateForNewPost = New,
         /// <summary>回复</summary>
         Reply = 1,
         /// <summary>编辑</summary>
@@ -57,9 +48,6 @@ namespace SpaceBuilder.Forums.Components
         /// <summary>用户发起的主题</summary>
         Author = 1,
         /// <summary>用户回复过的主题</summary>
-        Participants = 2,
-        ParticipatedUsers = Participants,
-        InvolvedUser = Participants,
-        Replayer = Participants
+        Participants = 2
     }
 }

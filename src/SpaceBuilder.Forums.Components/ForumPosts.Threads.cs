@@ -22,7 +22,7 @@ namespace SpaceBuilder.Forums.Components
                 where.Add("t.club_id = " + arg(query.ClubID));
             if (query.ForumType != ForumType.All)
                 where.Add("f.forum_type = " + arg((int)query.ForumType));
-            if (query.DisplayLocation != ForumDisplayLocation.PhotoFirst)
+            if (query.DisplayLocation != ForumDisplayLocation.All)
                 where.Add("f.display_location = " + arg((int)query.DisplayLocation));
             if (query.IsEssential)
                 where.Add("t.is_essential");

@@ -71,9 +71,7 @@ namespace SpaceBuilder.Posts.Components
     {
         All = 0,
         /// <summary>只取启用的版块</summary>
-        Active = 1,
-        ActiveNormal = Active,
-        Enabled = Active
+        Active = 1
     }
 
     /// <summary>
@@ -82,10 +80,7 @@ namespace SpaceBuilder.Posts.Components
     public enum SortSectionsBy
     {
         /// <summary>按排序号</summary>
-        DisplayOrder = 0,
-        SortOrder = DisplayOrder,
-        Instance = DisplayOrder,
-        Namespace = DisplayOrder
+        DisplayOrder = 0
     }
 
     /// <summary>
