@@ -628,7 +628,7 @@ namespace SpaceBuilder.Forums.Controls
             {
                 switch (SiteSettingsManager.GetSiteSettings().VerifyCodeOption)
                 {
-                    case VerifyCodeOption.Anonymouse:
+                    case VerifyCodeOption.Anonymous:
                         return !Context.Request.IsAuthenticated;
                     case VerifyCodeOption.None:
                         return false;

@@ -267,7 +267,7 @@ namespace SpaceBuilder.Forums.Controls
 				{
 					switch (post.PostType)
 					{
-						case PostContentType.Original:
+						case PostContentType.Html:
 							PostView.Post = post;
 							break;
 

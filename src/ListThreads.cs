@@ -76,7 +76,7 @@ namespace SpaceBuilder.Forums.Controls
 			if (!this.Page.IsPostBack)
 			{
 				if (sbContext.User.IsAnonymous && ThreadViewMode == ThreadViewMode.Participated)
-					PermissionBase.RedirectOrExcpetion(SBExceptionType.UserNotLogin, "请先登录！");
+					PermissionBase.RedirectOrExcpetion(SBExceptionType.NeedLogin, "请先登录！");
 				BindData();
 			}
 		}

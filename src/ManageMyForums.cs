@@ -375,7 +375,7 @@ namespace SpaceBuilder.Forums.Controls
                         if (postAuthor != null)
                         {
                             postAuthor.Text = forumThread.Author;
-                            postAuthor.NavigateUrl = UserUrls.Instance().UserChannelHome(forumThread.UserID, UserDomainMenuType.Default);
+                            postAuthor.NavigateUrl = UserUrls.Instance().UserChannelHome(forumThread.UserID, UserDomainMenuType.MainPage);
                             postAuthor.Target = "_blank";
                         }
 

@@ -153,9 +153,9 @@ namespace SpaceBuilder.Forums.Controls
             {
                 switch (SiteSettingsManager.GetSiteSettings().VerifyCodeOption)
                 {
-                    case VerifyCodeOption.Unlogged:
+                    case VerifyCodeOption.Anonymous:
                         return (!Context.Request.IsAuthenticated);
-                    case VerifyCodeOption.Disabled:
+                    case VerifyCodeOption.None:
                         return false;
                     case VerifyCodeOption.All:
                         return true;

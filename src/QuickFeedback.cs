@@ -169,7 +169,7 @@ namespace SpaceBuilder.Forums.Controls
             {
                 switch (SiteSettingsManager.GetSiteSettings().VerifyCodeOption)
                 {
-                    case VerifyCodeOption.Admin:
+                    case VerifyCodeOption.Anonymous:
                         return !this.Context.Request.IsAuthenticated;
                     case VerifyCodeOption.None:
                         return false;

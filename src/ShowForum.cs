@@ -162,7 +162,7 @@ namespace SpaceBuilder.Forums.Controls
             if (!Page.IsPostBack)
             {
                 if (sbContext.User.IsAnonymous && ThreadViewMode == ThreadViewMode.Participated)
-                    PermissionBase.RedirectOrExcpetion(SBExceptionType.SelfOnly, "请先登录！");
+                    PermissionBase.RedirectOrExcpetion(SBExceptionType.NeedLogin, "请先登录！");
                 
 
                 BindData();

@@ -111,7 +111,7 @@ namespace SpaceBuilder.Forums.Controls
                     newAttachment.CreateDate = DateTime.Now;
                     newAttachment.UserID = sbContext.User.UserID;
                     newAttachment.SectionID = sbContext.ForumID;
-                    newAttachment.ApplicationType = ApplicationType.Forum;
+                    newAttachment.ApplicationType = ApplicationType.Forums;
                     newAttachment.AttachmentGuid = Guid.NewGuid();
 
                     PostAttachments.AddTemporaryPostAttachment(newAttachment);

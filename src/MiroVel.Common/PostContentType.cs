@@ -5,8 +5,7 @@ namespace MiroVel.Common
     /// </summary>
     public enum PostContentType
     {
-        Original = 0,
-        Html = Original,
+        Html = 0,
         Markdown = 1,
         Question = 2
     }

@@ -7,7 +7,6 @@ namespace SpaceBuilder.Components
     {
         /// <summary>论坛（附件）</summary>
         Forums = 1,
-        Forum = Forums,
         /// <summary>论坛主题（评分）</summary>
         Threads = 2
     }

@@ -25,8 +25,6 @@ namespace SpaceBuilder.Components
     {
         UnknowError = 0,
         NeedLogin = 1,
-        UserNotLogin = NeedLogin,
-        SelfOnly = NeedLogin,
         NoParameter = 2,
         NullPost = 3,
         SystemError = 4,

@@ -70,7 +70,6 @@ namespace SpaceBuilder.Components
     public enum UserDomainMenuType
     {
         MainPage = 0,
-        Default = MainPage,
         Forum = 1
     }
 }

@@ -10,7 +10,7 @@ namespace SpaceBuilder.Configuration
         /// </summary>
         public VerifyCodeOption VerifyCodeOption
         {
-            get { return (VerifyCodeOption)SBConfiguration.GetSetting("VerifyCodeOption", (int)VerifyCodeOption.Anonymouse); }
+            get { return (VerifyCodeOption)SBConfiguration.GetSetting("VerifyCodeOption", (int)VerifyCodeOption.Anonymous); }
         }
 
         public bool AllowUserSignatures
@@ -49,11 +49,8 @@ namespace SpaceBuilder.Configuration
     {
         /// <summary>不使用</summary>
         None = 0,
-        Disabled = None,
         /// <summary>只对未登录的用户</summary>
-        Anonymouse = 1,
-        Unlogged = Anonymouse,
-        Admin = Anonymouse,
+        Anonymous = 1,
         /// <summary>所有用户</summary>
         All = 2
     }
