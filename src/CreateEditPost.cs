@@ -124,7 +124,7 @@ namespace SpaceBuilder.Forums.Controls
                 if (post == null)
                     throw new SBException(SBExceptionType.NullPost);
                 currentForum = post.Forum;
-                Permissions.AccessCheck(currentForum, Permission.APPEDIT, sbContext.User, post);
+                Permissions.AccessCheck(currentForum, Permission.Edit, sbContext.User, post);
 
                 if (post.ParentID == 0)
                 {
@@ -137,7 +137,7 @@ namespace SpaceBuilder.Forums.Controls
                         threadStatusDDL.SelectedValue = thread.Status;
                     }
 
-                    if (stickyOption != null && Posts.Permissions.Permissions.ValidatePermissions(currentForum, Permission.APPSETSTICKY, sbContext.User))
+                    if (stickyOption != null && Posts.Permissions.Permissions.ValidatePermissions(currentForum, Permission.SetSticky, sbContext.User))
                     {
                         BindStickyOption();
 
@@ -199,7 +199,7 @@ namespace SpaceBuilder.Forums.Controls
                     throw new SBException(SBExceptionType.NullPost);
                 currentForum = post.Forum;
 
-                Permissions.AccessCheck(currentForum, Permission.APPREPLY, sbContext.User, post);
+                Permissions.AccessCheck(currentForum, Permission.Reply, sbContext.User, post);
 
                 postSubject.Text = ResourceManager.GetString("ReplyPrePend") + post.Subject;
 
@@ -222,14 +222,14 @@ namespace SpaceBuilder.Forums.Controls
                 this.PostMode = CreateEditPostMode.New;
 
                 currentForum = Forums.Components.Forums.GetForum(sbContext.ForumID);
-                Permissions.AccessCheck(currentForum, Permission.APPPOST, sbContext.User);
+                Permissions.AccessCheck(currentForum, Permission.Post, sbContext.User);
 
                 if (threadStatusDDL != null && ThreadStatusEnabled(currentForum))
                 {
                     threadStatusDDL.Visible = true;
                 }
 
-                if (stickyOption != null && Permissions.ValidatePermissions(currentForum, Permission.APPSETSTICKY
+                if (stickyOption != null && Permissions.ValidatePermissions(currentForum, Permission.SetSticky
                     , sbContext.User))
                 {
                     BindStickyOption();
@@ -260,7 +260,7 @@ namespace SpaceBuilder.Forums.Controls
             {
                 attachementBlock.Visible = true;
 
-                if (Permissions.ValidatePermissions(currentForum, Permission.APPUPLOADATTATCH, sbContext.User))
+                if (Permissions.ValidatePermissions(currentForum, Permission.UploadAttachment, sbContext.User))
                 {
                     attachmentManager.Text = string.Format(AttachmentIFramePattern
                             , ForumUrls.Instance().ListAttachmentsForPost(this.PostMode, currentForum.SectionID, sbContext.PostID));
@@ -341,7 +341,7 @@ namespace SpaceBuilder.Forums.Controls
                     if (currentForum == null)
                         currentForum = Forums.Components.Forums.GetForum(sbContext.ForumID);
 
-                    Permissions.AccessCheck(currentForum, Permission.APPPOST, sbContext.User);
+                    Permissions.AccessCheck(currentForum, Permission.Post, sbContext.User);
 
                     ForumThread thread = new ForumThread();
 
@@ -405,7 +405,7 @@ namespace SpaceBuilder.Forums.Controls
 
                     if (parent != null)
                     {
-                        Permissions.AccessCheck(parent.Forum, Permission.APPREPLY, sbContext.User, parent);
+                        Permissions.AccessCheck(parent.Forum, Permission.Reply, sbContext.User, parent);
 
                         //检查长度
                         if (HtmlUtils.StripAllTags(postBody.Text, true).Length > ForumConfiguration.Instance().MaxLengthPerReply)
@@ -438,7 +438,7 @@ namespace SpaceBuilder.Forums.Controls
                     if (postNeedsUpdate == null)
                         throw new SBException(SBExceptionType.NullPost);
 
-                    Permissions.AccessCheck(postNeedsUpdate.Forum, Permission.APPEDIT, sbContext.User, postNeedsUpdate);
+                    Permissions.AccessCheck(postNeedsUpdate.Forum, Permission.Edit, sbContext.User, postNeedsUpdate);
 
                     if (postNeedsUpdate.ParentID == 0)
                     {

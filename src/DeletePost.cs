@@ -29,7 +29,7 @@ namespace SpaceBuilder.Forums.Controls
             postToDelete = ForumPosts.GetPost(wlContext.PostID);
 
             if (postToDelete.UserID != wlContext.User.UserID)
-                SpaceBuilder.Posts.Permissions.Permissions.AccessCheck(postToDelete.Section, Permission.ManageAllPosts, SpaceBuilder.Components.SBContext.Current.User);
+                SpaceBuilder.Posts.Permissions.Permissions.AccessCheck(postToDelete.Section, Permission.DeleteAnyPost, SpaceBuilder.Components.SBContext.Current.User);
         }
 
         protected override void AttachChildControls()

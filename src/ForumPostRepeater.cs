@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
-using SpaceBuilder.Components.Security;
 using SpaceBuilder.Forums;
 using SpaceBuilder.Forums.Components;
 using SpaceBuilder.Posts.Components;
@@ -160,7 +159,7 @@ namespace SpaceBuilder.Forums.Controls
 				//删除主题需要删除主题权限[20120313]
 				if (ReplayControlDiv != null)
 				{
-					if (!Permissions.ValidatePermissions(post.Forum, (Permission)TopicAndPostPermission.DeleteTopic, this.sbContext.User, PostSet.Thread))
+					if (!Permissions.ValidatePermissions(post.Forum, Permission.DeleteAnyPost, this.sbContext.User, PostSet.Thread))
 					{
 						ReplayControlDiv.Visible = false;
 					}

@@ -230,7 +230,7 @@ namespace SpaceBuilder.Forums.Controls
                 Forum f = Forums.Components.Forums.GetForum(forumID);
 
                 //验证访问
-                SpaceBuilder.Posts.Permissions.Permissions.AccessCheck(f, Permission.Read, SBContext.Current.User);
+                SpaceBuilder.Posts.Permissions.Permissions.AccessCheck(f, Permission.View, SBContext.Current.User);
 
                 forumName.Text = f.SectionName;
 

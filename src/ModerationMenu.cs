@@ -136,7 +136,7 @@ namespace SpaceBuilder.Forums.Controls
                 forum = (Forum)Post.Section;
             if (null != DeletePost)
             {
-                if (SpaceBuilder.Posts.Permissions.Permissions.ValidatePermissions(Forum, PermissionList.DeleteAnyPost, user, Post))
+                if (SpaceBuilder.Posts.Permissions.Permissions.ValidatePermissions(Forum, Permission.DeleteAnyPost, user, Post))
                 {
                     DeletePostBlock.Visible = true;
                     if (Post.ParentID == ForumPost.BaseID)
@@ -154,7 +154,7 @@ namespace SpaceBuilder.Forums.Controls
 
             if (EditPost != null)
             {
-                if (SpaceBuilder.Posts.Permissions.Permissions.ValidatePermissions(Forum, PermissionList.EditAnyPost, user, Post))
+                if (SpaceBuilder.Posts.Permissions.Permissions.ValidatePermissions(Forum, Permission.Edit, user, Post))
                 {
                     EditPostBlock.Visible = true;
                     if (Post.ParentID == ForumPost.BaseID)
@@ -175,7 +175,7 @@ namespace SpaceBuilder.Forums.Controls
             if (SetEssential != null)
             {
                 if (Permissions.ValidatePermissions(Forum,
-                    PermissionList.SetPostStatusFeatured, user))
+                    Permission.SetPostStatusFeatured, user))
                 {
                     SetEssentialBlock.Visible = true;
                     if (Post.ParentID == ForumPost.BaseID)
@@ -194,7 +194,7 @@ namespace SpaceBuilder.Forums.Controls
             if (null != Move)
             {
                 if (Permissions.ValidatePermissions(Forum,
-                    PermissionList.SetPostStatusFeatured,  user))
+                    Permission.SetPostStatusFeatured,  user))
                 {
                     MoveBlock.Visible = true;
                     if (Post.ParentID == ForumPost.BaseID)
@@ -236,7 +236,7 @@ namespace SpaceBuilder.Forums.Controls
         /// </summary>
         private void DeletePost_Click(object sender, EventArgs e)
         {
-            Permissions.AccessCheck(Forum, PermissionList.DeleteAnyPost, SBContext.Current.User, Post);
+            Permissions.AccessCheck(Forum, Permission.DeleteAnyPost, SBContext.Current.User, Post);
             if (Post.ParentID == ForumPost.BaseID)
             {
                 
@@ -270,7 +270,7 @@ namespace SpaceBuilder.Forums.Controls
         /// </summary>
         private void SetEssential_Click(object sender, EventArgs e)
         {
-            Permissions.AccessCheck(Forum, PermissionList.SetPostStatusFeatured, SBContext.Current.User);
+            Permissions.AccessCheck(Forum, Permission.SetPostStatusFeatured, SBContext.Current.User);
             if (Post.ParentID == ForumPost.BaseID)
             {
                 ForumThread thread = ForumPosts.GetThread(Post.ThreadID);
@@ -300,7 +300,7 @@ namespace SpaceBuilder.Forums.Controls
 
             ForumPost post = ForumPosts.GetPost(postID);
 
-            Permissions.AccessCheck(post.Section, PermissionList.SetPostStatusFeatured, SBContext.Current.User);
+            Permissions.AccessCheck(post.Section, Permission.SetPostStatusFeatured, SBContext.Current.User);
             OnPostModerateRefresh(e);
         }
 
@@ -309,7 +309,7 @@ namespace SpaceBuilder.Forums.Controls
         /// </summary>
         private void ApproveReply_Click(object sender, EventArgs e)
         {
-            Permissions.AccessCheck(Forum, PermissionList.DeleteAnyPost, SBContext.Current.User, Post);
+            Permissions.AccessCheck(Forum, Permission.DeleteAnyPost, SBContext.Current.User, Post);
             ForumPosts.ApprovePost(Post.PostID);
             this.Context.Response.Redirect(ForumUrls.Instance().ClubChannelReplyPost(clubDomainName, Post.PostID));
             this.Context.Response.End();
@@ -320,7 +320,7 @@ namespace SpaceBuilder.Forums.Controls
         /// </summary>
         private void ApproveEdit_Click(object sender, EventArgs e)
         {
-            Permissions.AccessCheck(Forum, PermissionList.DeleteAnyPost, SBContext.Current.User, Post);
+            Permissions.AccessCheck(Forum, Permission.DeleteAnyPost, SBContext.Current.User, Post);
             ForumPosts.ApprovePost(Post.PostID);
         }
         #endregion

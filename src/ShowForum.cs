@@ -178,7 +178,7 @@ namespace SpaceBuilder.Forums.Controls
                 if (forum == null)
                     throw new SBException(SBExceptionType.SystemError, string.Format("ForumSection {0} is not found!", forumID));
 
-                SpaceBuilder.Posts.Permissions.Permissions.AccessCheck(forum, Permission.ForumView, sbContext.User);
+                SpaceBuilder.Posts.Permissions.Permissions.AccessCheck(forum, Permission.View, sbContext.User);
 
                 if (forum.ChildCount > 0)
                 {
@@ -281,7 +281,7 @@ namespace SpaceBuilder.Forums.Controls
                     forumName.Text = forum.SectionName;
                 }
 
-                if (SpaceBuilder.Posts.Permissions.Permissions.ValidatePermissions(forum, Permission.CreateThread, sbContext.User))
+                if (SpaceBuilder.Posts.Permissions.Permissions.ValidatePermissions(forum, Permission.Post, sbContext.User))
                 {
                     if (headerCreateNewThread != null)
                     {

@@ -17,7 +17,7 @@ namespace SpaceBuilder.Forums.Components
                 throw new SBException(SBExceptionType.SBDataNotFind, "主题不存在或已被删除");
 
             User user = SBContext.Current.User;
-            bool moderator = Permissions.ValidatePermissions(thread.Forum, Permission.ManageAllPosts, user);
+            bool moderator = Permissions.ValidatePermissions(thread.Forum, Permission.DeleteAnyPost, user);
             int userID = user.IsAnonymous ? -1 : user.UserID;
             const string where = "FROM forum_posts WHERE thread_id = @p0 AND (is_approved OR @p1 OR user_id = @p2)";
 

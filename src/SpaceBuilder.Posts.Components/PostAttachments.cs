@@ -122,7 +122,7 @@ namespace SpaceBuilder.Posts.Components
         /// </summary>
         public static void AddTemporaryPostAttachment(TempPostAttachment attachment)
         {
-            Permissions.Permissions.AccessCheck(Forums.Components.Forums.GetForum(attachment.SectionID), Permission.APPUPLOADATTATCH, SBContext.Current.User);
+            Permissions.Permissions.AccessCheck(Forums.Components.Forums.GetForum(attachment.SectionID), Permission.UploadAttachment, SBContext.Current.User);
             File.WriteAllBytes(ForumConfiguration.Instance().AttachmentSettings.GetFilePath(attachment.AttachmentGuid), attachment.Content);
             attachment.AttachmentID = Convert.ToInt32(SqlHelper.Scalar("INSERT INTO post_attachments (" + Columns + ") VALUES (@p0, @p1, 0, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11) RETURNING attachment_id",
                 attachment.AttachmentGuid, (int)attachment.ApplicationType, attachment.SectionID, attachment.UserID, attachment.FileName, attachment.FriendlyFileName,
@@ -190,7 +190,7 @@ namespace SpaceBuilder.Posts.Components
                 return;
             ForumPost post = ForumPosts.GetPost(attachment.PostID);
             if (post != null)
-                Permissions.Permissions.AccessCheck(post.Forum, Permission.APPEDIT, SBContext.Current.User, post);
+                Permissions.Permissions.AccessCheck(post.Forum, Permission.Edit, SBContext.Current.User, post);
             SqlHelper.Execute("DELETE FROM post_attachments WHERE attachment_id = @p0", attachmentID);
             File.Delete(ForumConfiguration.Instance().AttachmentSettings.GetFilePath(attachment.AttachmentGuid));
         }

@@ -7,44 +7,29 @@ using SpaceBuilder.Posts.Components;
 namespace SpaceBuilder.Posts.Permissions
 {
     /// <summary>
-    /// 版块中的权限；同一权限的各个名称取同一个值
+    /// 版块中的权限
     /// </summary>
     [Flags]
     public enum Permission
     {
         /// <summary>浏览</summary>
         View = 1,
-        Read = View,
-        ForumView = View,
         /// <summary>发布主题</summary>
         Post = 2,
-        APPPOST = Post,
-        CreateThread = Post,
         /// <summary>回复</summary>
         Reply = 4,
-        APPREPLY = Reply,
         /// <summary>编辑帖子（自己的，或版主编辑任何帖子）</summary>
-        APPEDIT = 8,
+        Edit = 8,
         /// <summary>删除任何帖子</summary>
-        ManageAllPosts = 16,
+        DeleteAnyPost = 16,
         /// <summary>置顶</summary>
-        APPSETSTICKY = 32,
+        SetSticky = 32,
         /// <summary>上传附件</summary>
-        APPUPLOADATTATCH = 64,
+        UploadAttachment = 64,
         /// <summary>设置精华、移动主题</summary>
         SetPostStatusFeatured = 128,
         /// <summary>管理论坛</summary>
         ManageForum = 256
-    }
-
-    /// <summary>
-    /// 管理类权限的常用名称
-    /// </summary>
-    public static class PermissionList
-    {
-        public const Permission DeleteAnyPost = Permission.ManageAllPosts;
-        public const Permission EditAnyPost = Permission.APPEDIT;
-        public const Permission SetPostStatusFeatured = Permission.SetPostStatusFeatured;
     }
 
     public class PermissionBase
@@ -68,7 +53,7 @@ namespace SpaceBuilder.Posts.Permissions
     /// </summary>
     public static class Permissions
     {
-        const Permission ModeratorPermissions = Permission.ManageAllPosts | Permission.APPSETSTICKY | Permission.SetPostStatusFeatured | Permission.ManageForum;
+        const Permission ModeratorPermissions = Permission.DeleteAnyPost | Permission.SetSticky | Permission.SetPostStatusFeatured | Permission.ManageForum;
 
         public static bool ValidatePermissions(Section section, Permission permission, User user)
         {
@@ -85,7 +70,7 @@ namespace SpaceBuilder.Posts.Permissions
             bool isModerator = IsModerator(section, user);
             if ((permission & ModeratorPermissions) != 0)
                 return isModerator;
-            if (permission == Permission.APPEDIT)
+            if (permission == Permission.Edit)
                 return isModerator || (post != null && post.UserID == user.UserID);
             if (permission == Permission.Reply && post is SpaceBuilder.Forums.Components.ForumThread && ((SpaceBuilder.Forums.Components.ForumThread)post).IsLocked)
                 return isModerator;

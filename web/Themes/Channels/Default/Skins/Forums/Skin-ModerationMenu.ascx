@@ -11,7 +11,7 @@
         ForumPost post = menu.Post;
         bool pending = post != null && !post.IsApproved;
         PendingBlock.Visible = pending;
-        ApproveEditBlock.Visible = pending && Permissions.ValidatePermissions(menu.Forum ?? post.Forum, PermissionList.DeleteAnyPost, SBContext.Current.User, post);
+        ApproveEditBlock.Visible = pending && Permissions.ValidatePermissions(menu.Forum ?? post.Forum, Permission.DeleteAnyPost, SBContext.Current.User, post);
     }
 </script>
 <div class="moderationMenu">
