@@ -24,7 +24,7 @@ namespace SpaceBuilder.Forums.Controls{
 			if(attachments!=null && attachments.Count>0)
 			{
 				ForumAttachmentSettings attachmentSettings = ForumConfiguration.Instance().AttachmentSettings;
-				attachmentSettings.HandleHttpRequest(Context,forum, attachments.Find(a => a.AttachmentID == sbContext.GetIntFromQueryString("AttachmentID", -1)) as PostAttachmentMetaData);
+				attachmentSettings.HandleHttpRequest(Context,forum, attachments.Find(a => a.AttachmentID == sbContext.GetIntFromQueryString("AttachmentID", -1)));
 			}
 		}
 

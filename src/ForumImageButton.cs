@@ -192,7 +192,7 @@ namespace SpaceBuilder.Forums.Controls
                 isForumAdmin = isForumAdmin || ClubMembers.IsClubAssistant(user, forum.ClubID);
                 // The gated cases each read one flag: Post for NewPost, Reply for Reply and Quote,
                 // and Delete and Edit for their own buttons.
-                ForumPermission forumPermission = forum.ResolvePermission(SBContext.Current.User) as ForumPermission;
+                ForumPermission forumPermission = forum.ResolvePermission(SBContext.Current.User);
                 string URL = string.Empty;
                 string prefix = string.Empty;
                 string buttonText = string.Empty;

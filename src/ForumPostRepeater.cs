@@ -54,7 +54,7 @@ namespace SpaceBuilder.Forums.Controls
 		public void Bind()
 		{
 			user = this.sbContext.User;
-			this.permission = forum.ResolvePermission(user) as ForumPermission;
+			this.permission = forum.ResolvePermission(user);
 
 			if (this.postSet != null && this.postSet.Posts.Count > 0)
 			{

@@ -119,12 +119,12 @@ namespace SpaceBuilder.Forums.Controls {
 								htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\"><img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" width=\\\"{2}\\\" /></a>",
 									ForumUrls.Instance().DownloadTempPostAttachment(attachment.AttachmentGuid),
 									scriptFileName,
-									(object) ForumConfiguration.Instance().InlinedImageWidth);
+									ForumConfiguration.Instance().InlinedImageWidth);
 							}else if(ForumConfiguration.Instance().InlinedImageHeight!=-1 && attachment.Height>ForumConfiguration.Instance().InlinedImageHeight){
 								htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\"><img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" height=\\\"{2}\\\" /></a>",
 									ForumUrls.Instance().DownloadTempPostAttachment(attachment.AttachmentGuid),
 									scriptFileName,
-									(object) ForumConfiguration.Instance().InlinedImageHeight);
+									ForumConfiguration.Instance().InlinedImageHeight);
 							}else			
 								htmlContent = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\"><img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" /></a>",
 									ForumUrls.Instance().DownloadTempPostAttachment(attachment.AttachmentGuid),
@@ -193,12 +193,12 @@ namespace SpaceBuilder.Forums.Controls {
 								htmlContent = string.Format("<img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" width=\\\"{2}\\\" />", 
 									ForumUrls.Instance().DownloadPostAttachment(attachment.AttachmentID), 
 									scriptFileName,
-									(object) ForumConfiguration.Instance().InlinedImageWidth );
+									ForumConfiguration.Instance().InlinedImageWidth );
 							}else if(ForumConfiguration.Instance().InlinedImageHeight!=-1 && attachment.Height>ForumConfiguration.Instance().InlinedImageHeight){
 								htmlContent = string.Format("<img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" height=\\\"{2}\\\" />", 
 									ForumUrls.Instance().DownloadPostAttachment(attachment.AttachmentID),
 									scriptFileName,
-									(object) ForumConfiguration.Instance().InlinedImageHeight );
+									ForumConfiguration.Instance().InlinedImageHeight );
 							}else			
 								htmlContent = string.Format("<img src=\\\"{0}\\\" alt=\\\"{1}\\\" border=\\\"0\\\" />", 
 									ForumUrls.Instance().DownloadPostAttachment(attachment.AttachmentID),

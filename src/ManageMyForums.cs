@@ -300,7 +300,7 @@ namespace SpaceBuilder.Forums.Controls
                         {
                             if (DisplaySubjectLength > 0)
                             {
-                                lnkThread.Text = WebUtils.HtmlEncode(StringUtils.Trim(forumThread.Subject, (int)DisplaySubjectLength));
+                                lnkThread.Text = WebUtils.HtmlEncode(StringUtils.Trim(forumThread.Subject, DisplaySubjectLength));
                                 lnkThread.ToolTip = forumThread.Subject;
                             }
                             else

@@ -209,12 +209,12 @@ namespace SpaceBuilder.Forums.Controls
                 }
 
                 // 发帖
-                if (Permissions.ValidatePermissions((Section)forumThread.Forum, Permission.Post, sbContext.User))
+                if (Permissions.ValidatePermissions(forumThread.Forum, Permission.Post, sbContext.User))
                 {
                     if (headCreateThread != null)
                     {
                         headCreateThread.Text = "发帖";
-                        headCreateThread.NavigateUrl = ForumUrls.Instance().CreatePost((int)forumThread.Forum.SectionID);
+                        headCreateThread.NavigateUrl = ForumUrls.Instance().CreatePost(forumThread.Forum.SectionID);
                     }
                 }
                 else
@@ -224,7 +224,7 @@ namespace SpaceBuilder.Forums.Controls
                 }
 
                 // 回复帖子
-                if (Permissions.ValidatePermissions((Section)forumThread.Forum, Permission.Reply, sbContext.User, forumThread))
+                if (Permissions.ValidatePermissions(forumThread.Forum, Permission.Reply, sbContext.User, forumThread))
                 {
                     if (headReplayThread != null)
                     {

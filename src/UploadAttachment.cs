@@ -69,8 +69,8 @@ namespace SpaceBuilder.Forums.Controls
             base.OnPreRender(e);
 
             tips.Text = string.Format("请将您上传附件的大小限制在 {0} K， 支持上传的文件类型：{1}", 
-                ((AttachmentSettings)ForumConfiguration.Instance().AttachmentSettings).MaxAttachmentSize, 
-                ((AttachmentSettings)ForumConfiguration.Instance().AttachmentSettings).Extensions);
+                ForumConfiguration.Instance().AttachmentSettings.MaxAttachmentSize, 
+                ForumConfiguration.Instance().AttachmentSettings.Extensions);
         }
 
         void uploadAttachmentButton_Click(object sender, EventArgs e)
@@ -101,7 +101,7 @@ namespace SpaceBuilder.Forums.Controls
                     }
                 }
 
-                if (attachmentFile.FileContent.Length / 1024 < ((AttachmentSettings)ForumConfiguration.Instance().AttachmentSettings).MaxAttachmentSize)
+                if (attachmentFile.FileContent.Length / 1024 < ForumConfiguration.Instance().AttachmentSettings.MaxAttachmentSize)
                 {
                     TempPostAttachment newAttachment = new TempPostAttachment(attachmentFile.PostedFile);
 
@@ -138,11 +138,11 @@ namespace SpaceBuilder.Forums.Controls
                 }
                 else
                 {
-                    attachmentFileCustomValidator.ErrorMessage = string.Format("上传附件不能超过{0}K", ((AttachmentSettings)ForumConfiguration.Instance().AttachmentSettings).MaxAttachmentSize);
+                    attachmentFileCustomValidator.ErrorMessage = string.Format("上传附件不能超过{0}K", ForumConfiguration.Instance().AttachmentSettings.MaxAttachmentSize);
 
                     statusMessage.Visible = true;
                     statusMessage.MessageType = StatusMessageType.Error;
-                    statusMessage.Text = string.Format("上传附件不能超过{0}K", ((AttachmentSettings)ForumConfiguration.Instance().AttachmentSettings).MaxAttachmentSize);
+                    statusMessage.Text = string.Format("上传附件不能超过{0}K", ForumConfiguration.Instance().AttachmentSettings.MaxAttachmentSize);
                 }
             }
         }
