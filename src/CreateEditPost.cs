@@ -371,28 +371,28 @@ namespace SpaceBuilder.Forums.Controls
                         {
 
             string threadUrl = ForumUrls.Instance().ShowThread(newPost.ThreadID);
-            string postToSeeText = string.Format("<a href='{0}' target='_blank'>{1}</a>", threadUrl , "本文章同时发布到论坛");
+            string threadLink = string.Format("<a href='{0}' target='_blank'>{1}</a>", threadUrl , "本文章同时发布到论坛");
 
-                            BlogThread threadBlog = new BlogThread();
+                            BlogThread blogThread = new BlogThread();
 
-                            threadBlog.UserID = newPost.UserID;
-                            threadBlog.Author = newPost.Author;
-                            threadBlog.SectionID = blog.SectionID;
-                            threadBlog.ParentID = 0;
-                            threadBlog.BlogPostType = BlogPostType.RegularBlog;
-                            threadBlog.Subject = newPost.Subject;
-                            threadBlog.PostDate = System.DateTime.Now;
-                            threadBlog.Body = newPost.Body + " --- " + postToSeeText;
+                            blogThread.UserID = newPost.UserID;
+                            blogThread.Author = newPost.Author;
+                            blogThread.SectionID = blog.SectionID;
+                            blogThread.ParentID = 0;
+                            blogThread.BlogPostType = BlogPostType.RegularBlog;
+                            blogThread.Subject = newPost.Subject;
+                            blogThread.PostDate = System.DateTime.Now;
+                            blogThread.Body = newPost.Body + " --- " + threadLink;
 
-                            BlogThread newBlogThread = BlogPosts.CreateThread(threadBlog);
+                            BlogThread newBlogThread = BlogPosts.CreateThread(blogThread);
 
                             if (newBlogThread != null)
                             {
                                 string blogPostUrl = BlogUrls.Instance().ShowPost(newBlogThread);
-                                string blogginlink = string.Format("<a href='{0}' target='_blank'>{1}</a>", blogPostUrl, "本主题同时发布在博客");
+                                string blogLink = string.Format("<a href='{0}' target='_blank'>{1}</a>", blogPostUrl, "本主题同时发布在博客");
 
                                 //增加博客链接
-                                newPost.Body = newPost.Body + " --- " + blogginlink;
+                                newPost.Body = newPost.Body + " --- " + blogLink;
                                 ForumPosts.UpdatePost(newPost);
                             }
                         }

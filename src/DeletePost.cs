@@ -58,14 +58,14 @@ namespace SpaceBuilder.Forums.Controls
         private void DeletePost_Click(object sender, EventArgs e)
         {
             ForumPost post = ForumPosts.GetPost(wlContext.PostID);
-            int ForumID = post.SectionID;
+            int forumID = post.SectionID;
 
             ForumPosts.DeletePost(wlContext.PostID);
 
             if (wlContext.ReturnUrl != string.Empty && IsLocalUrl(wlContext.ReturnUrl))
                 wlContext.Context.Response.Redirect(wlContext.ReturnUrl);
             else
-                wlContext.Context.Response.Redirect(ForumUrls.Instance().ClubChannelShowForum(CurrentClubDomainName, ForumID));
+                wlContext.Context.Response.Redirect(ForumUrls.Instance().ClubChannelShowForum(CurrentClubDomainName, forumID));
         }
 
         private void CancelDelete_Click(object sender, EventArgs e)

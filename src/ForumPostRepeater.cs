@@ -77,7 +77,7 @@ namespace SpaceBuilder.Forums.Controls
 
 				ForumPost post = e.Item.DataItem as ForumPost;
 				if (post == null) return;
-				User user = post.User;
+				User author = post.User;
 
 				HtmlGenericControl ReplayControlDiv = e.Item.FindControl("ReplayControlDiv") as HtmlGenericControl;
 				ForumImageButton ReplyButton = (ForumImageButton)e.Item.FindControl("ReplyButton");
@@ -216,46 +216,46 @@ namespace SpaceBuilder.Forums.Controls
 				bool cloaked = post.UserID == Users.GetAnonymousUser().UserID && siteEnableUserPostingAsAnonymous;
 				if (OnlineStatus != null)
 				{
-					OnlineStatus.User = user;
+					OnlineStatus.User = author;
 					OnlineStatus.IsCloakedUser = cloaked;
 				}
 
 				if (Avatar != null)
 				{
-					Avatar.User = user;
+					Avatar.User = author;
 					Avatar.IsCloakedUser = cloaked;
 				}
 
 				if (Username != null)
-					Username.Text = Formatter.FormatUsername(user.UserID, post.Author, cloaked);
+					Username.Text = Formatter.FormatUsername(author.UserID, post.Author, cloaked);
 
 				if (RoleIcon != null)
 				{
-					RoleIcon.User = user;
+					RoleIcon.User = author;
 					RoleIcon.IsCloakedUser = cloaked;
 				}
 
 				if (JoinedAttribute != null)
 				{
-					JoinedAttribute.User = user;
+					JoinedAttribute.User = author;
 					JoinedAttribute.IsCloakedUser = cloaked;
 				}
 
 				if (LocationAttribute != null)
 				{
-					LocationAttribute.User = user;
+					LocationAttribute.User = author;
 					LocationAttribute.IsCloakedUser = cloaked;
 				}
 
 				if (PostsAttribute != null)
 				{
-					PostsAttribute.User = user;
+					PostsAttribute.User = author;
 					PostsAttribute.IsCloakedUser = cloaked;
 				}
 
 				if (RankAttribute != null)
 				{
-					RankAttribute.User = user;
+					RankAttribute.User = author;
 					RankAttribute.IsCloakedUser = cloaked;
 				}
 

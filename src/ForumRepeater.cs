@@ -213,9 +213,9 @@ namespace SpaceBuilder.Forums.Controls
             return ForumUrls.Instance().ShowForum(forumID);
         }
         public virtual string ShowThreadURL
-       (int postID)
+       (int threadID)
         {
-            return ForumUrls.Instance().ShowThread(postID);
+            return ForumUrls.Instance().ShowThread(threadID);
         }
         /// <summary>
         /// 论坛是否可以之后才会被显示

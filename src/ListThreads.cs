@@ -220,12 +220,12 @@ namespace SpaceBuilder.Forums.Controls
 
                 if (forumGroupModerators != null)
                 {
-                    ClubMember user = ClubMembers.GetClubOwner(clubID);
-                    if (user != null)
+                    ClubMember clubOwner = ClubMembers.GetClubOwner(clubID);
+                    if (clubOwner != null)
                     {
-                        forumGroupModerators.Text = StringUtils.Trim(user.Nickname, 10);
-                        forumGroupModerators.ToolTip = user.Nickname;
-                        forumGroupModerators.NavigateUrl = UserUrls.Instance().UserProfile(user.Username, user.UserType);
+                        forumGroupModerators.Text = StringUtils.Trim(clubOwner.Nickname, 10);
+                        forumGroupModerators.ToolTip = clubOwner.Nickname;
+                        forumGroupModerators.NavigateUrl = UserUrls.Instance().UserProfile(clubOwner.Username, clubOwner.UserType);
                     }
                     else
                     { 

@@ -160,28 +160,28 @@ namespace SpaceBuilder.Forums.Controls
                 }
                 else
                 {
-                    string he;
+                    string pronoun;
                     switch (((PersonUser)CurrentDomainUser).Gender)
                     {
                         case Gender.Unknow:
                         case Gender.Male:
-                            he = "他";
+                            pronoun = "他";
                             break;
                         case Gender.Female:
-                            he = "她";
+                            pronoun = "她";
                             break;
                         default:
-                            he = "他";
+                            pronoun = "他";
                             break;
                     }
-                    pageTitle.Text = string.Format("{0}的足迹 > 论坛", he);
+                    pageTitle.Text = string.Format("{0}的足迹 > 论坛", pronoun);
 
-                    clubsOwner.Text = string.Format("{0}创建的圈子", he);
-                    clubsJoin.Text = string.Format("{0}参与的圈子", he);
-                    eventsOwner.Text = string.Format("{0}发起的活动", he);
-                    eventsJoin.Text = string.Format("{0}参与的活动", he);
-                    forumsOwner.Text = string.Format("{0}发起的主题", he);
-                    forumsJoin.Text = string.Format("{0}参与的主题", he);
+                    clubsOwner.Text = string.Format("{0}创建的圈子", pronoun);
+                    clubsJoin.Text = string.Format("{0}参与的圈子", pronoun);
+                    eventsOwner.Text = string.Format("{0}发起的活动", pronoun);
+                    eventsJoin.Text = string.Format("{0}参与的活动", pronoun);
+                    forumsOwner.Text = string.Format("{0}发起的主题", pronoun);
+                    forumsJoin.Text = string.Format("{0}参与的主题", pronoun);
                 }
             }
 

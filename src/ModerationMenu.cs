@@ -221,10 +221,10 @@ namespace SpaceBuilder.Forums.Controls
         {
             get
             {
-                object useFullPath = this.ViewState["UsePathToRedirect"];
+                object usePath = this.ViewState["UsePathToRedirect"];
 
-                if (useFullPath != null)
-                    return (bool)useFullPath;
+                if (usePath != null)
+                    return (bool)usePath;
                 else
                     return false;
             }

@@ -495,19 +495,19 @@ namespace SpaceBuilder.Forums.Controls
                         themeTime.Text = Formatter.FormatFriendlyDate(entity.PostDate);
                     }
 
-                    Literal statusImage = e.Item.FindControl("StatusIcon") as Literal;
+                    Literal statusIcon = e.Item.FindControl("StatusIcon") as Literal;
 
-                    if (statusImage != null)
+                    if (statusIcon != null)
                     {
-                        statusImage.Text = ForumFormatter.StatusIcon(entity);
+                        statusIcon.Text = ForumFormatter.StatusIcon(entity);
                     }
 
-                    Image threadStatusIosn = e.Item.FindControl("ThreadStatusImage") as Image;
+                    Image threadStatusImage = e.Item.FindControl("ThreadStatusImage") as Image;
 
-                    if (threadStatusIosn != null && entity.IsEssential)
+                    if (threadStatusImage != null && entity.IsEssential)
                     {
-                        threadStatusIosn.Visible = true;
-                        threadStatusIosn.ImageUrl = WebUtils.ApplicationPath + "/Utility/Icons/icon_IsEssential.gif";
+                        threadStatusImage.Visible = true;
+                        threadStatusImage.ImageUrl = WebUtils.ApplicationPath + "/Utility/Icons/icon_IsEssential.gif";
                     }
 
                     var statusHelper = e.Item.FindControl("StatusHelper") as HelpIcon;

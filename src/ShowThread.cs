@@ -182,11 +182,11 @@ namespace SpaceBuilder.Forums.Controls
 
                 if (previousTheme != null)
                 {
-                    ForumThread prevTheme = ForumPosts.GetThread(forumThread.PrevThreadID, true);
-                    if (prevTheme != null)
+                    ForumThread prevThread = ForumPosts.GetThread(forumThread.PrevThreadID, true);
+                    if (prevThread != null)
                     {
                         previousTheme.Text = "&nbsp;&nbsp;上一主题&nbsp;&nbsp;";
-                        previousTheme.NavigateUrl = ForumUrls.Instance().ShowThread(prevTheme.ThreadID);
+                        previousTheme.NavigateUrl = ForumUrls.Instance().ShowThread(prevThread.ThreadID);
                     }
                     else
                     {
@@ -196,11 +196,11 @@ namespace SpaceBuilder.Forums.Controls
 
                 if (nextTheme != null)
                 {
-                    ForumThread nextTut = ForumPosts.GetThread(forumThread.NextThreadID, true);
-                    if (nextTut != null)
+                    ForumThread nextThread = ForumPosts.GetThread(forumThread.NextThreadID, true);
+                    if (nextThread != null)
                     {
                         nextTheme.Text = "&nbsp;&nbsp;下一主题&nbsp;&nbsp;";
-                        nextTheme.NavigateUrl = ForumUrls.Instance().ShowThread(nextTut.ThreadID);
+                        nextTheme.NavigateUrl = ForumUrls.Instance().ShowThread(nextThread.ThreadID);
                     }
                     else
                     {
