@@ -126,7 +126,7 @@ namespace SpaceBuilder.Forums.Controls
                 currentForum = post.Forum;
                 Permissions.AccessCheck(currentForum, Permission.Edit, sbContext.User, post);
 
-                if (post.ParentID == 0)
+                if (post.ParentID == ForumPost.BaseID)
                 {
                     ForumThread thread = ForumPosts.GetThread(post.ThreadID);
 
@@ -176,7 +176,7 @@ namespace SpaceBuilder.Forums.Controls
                 postSubject.Text = WebUtils.HtmlDecode(post.Subject);
                 postBody.Text = post.Body;
 
-                if (post.ParentID == 0)
+                if (post.ParentID == ForumPost.BaseID)
                 {
                     pageTile.Text = "修改主题";
                     this.SetPageTitle("修改主题");
@@ -440,7 +440,7 @@ namespace SpaceBuilder.Forums.Controls
 
                     Permissions.AccessCheck(postNeedsUpdate.Forum, Permission.Edit, sbContext.User, postNeedsUpdate);
 
-                    if (postNeedsUpdate.ParentID == 0)
+                    if (postNeedsUpdate.ParentID == ForumPost.BaseID)
                     {
                         ForumThread threadNeedsUpdate = ForumPosts.GetThread(postNeedsUpdate.ThreadID);
 

@@ -271,7 +271,7 @@ namespace SpaceBuilder.Forums.Controls
                         // page for Post.SectionID. Otherwise it is the thread page for ThreadID
                         // with a #PostID fragment. Either one is URL-encoded because it is carried
                         // inside the delete URL.
-                        if (Post.ParentID == 0)
+                        if (Post.ParentID == ForumPost.BaseID)
                             NavigateUrl = ForumUrls.Instance().ClubChannelDeletePost(clubDomainName, Post.PostID, HttpUtility.UrlEncode(ForumUrls.Instance().ClubChannelShowForum(clubDomainName, Post.SectionID)));
                         else
                             NavigateUrl = ForumUrls.Instance().ClubChannelDeletePost(clubDomainName, Post.PostID, HttpUtility.UrlEncode(ForumUrls.Instance().ClubChannelShowThread(clubDomainName, Post.ThreadID) + "#" + Post.PostID.ToString()));

@@ -196,7 +196,7 @@ namespace SpaceBuilder.Forums.Controls
 
 				if (EditButton != null)
 				{
-					if (post.ParentID == 0 && post.PostType == PostContentType.Question)
+					if (post.ParentID == ForumPost.BaseID && post.PostType == PostContentType.Question)
 						EditButton.Visible = false;
 					else
 					{

@@ -47,7 +47,7 @@ namespace SpaceBuilder.Forums.Controls {
 			base.OnLoad(e);
 			EnsureChildControls();
             //文章类型（编辑，正式)
-            PostMode = (CreateEditPostMode)sbContext.GetIntFromQueryString("PostMode", 0);
+            PostMode = (CreateEditPostMode)sbContext.GetIntFromQueryString("PostMode", (int)CreateEditPostMode.New);
 			if(!Page.IsPostBack) {
 				Bind();
 			}
