@@ -34,7 +34,7 @@ namespace SpaceBuilder.Forums.Controls
 
         protected override void AttachChildControls()
         {
-            ((Label)this.FindControl("PreviewSubject")).Text = string.Format("{0}", System.Web.HttpUtility.HtmlEncode(postToDelete.Subject));
+            ((Label)this.FindControl("PreviewSubject")).Text = System.Web.HttpUtility.HtmlEncode(postToDelete.Subject);
             ((Label)this.FindControl("PreviewBody")).Text = postToDelete.Body;
 
             ((Label)this.FindControl("DeletedBy")).Text = SpaceBuilder.Components.SBContext.Current.User.UserName;

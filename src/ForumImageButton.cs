@@ -364,8 +364,7 @@ namespace SpaceBuilder.Forums.Controls
                 writer.AddAttribute("class", CssClass);
                 // The image file is the enum member's name; for example, ButtonType Reply gives
                 // the background image Reply.gif from the folder above.
-                string[] styleAttr = new string[] { "background-image: url(", imgBaseUrl, this.ButtonType.ToString(), ".gif);" };
-                writer.AddAttribute("style", string.Concat(styleAttr));
+                writer.AddAttribute("style", "background-image: url(" + imgBaseUrl + this.ButtonType.ToString() + ".gif);");
                 writer.RenderBeginTag(HtmlTextWriterTag.A);
 
                 writer.Write(buttonText);

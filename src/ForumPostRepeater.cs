@@ -113,7 +113,7 @@ namespace SpaceBuilder.Forums.Controls
                 HtmlAnchor spanLarger = e.Item.FindControl("Larger") as HtmlAnchor;
                 HtmlGenericControl divPostContent = e.Item.FindControl("PostContent") as HtmlGenericControl;
 
-                // 返回顶部;
+                // 返回顶部
                 HyperLink toTopHyperLink = e.Item.FindControl("ToTop") as HyperLink;
                 System.Web.UI.WebControls.Image toTopImage = e.Item.FindControl("ToTopImage") as System.Web.UI.WebControls.Image;
 

@@ -11,7 +11,7 @@ namespace SpaceBuilder.Forums.Controls
 
         #endregion
 
-        #region Protected Overried Functions
+        #region Protected Overridden Functions
 
         protected override void CreateChildControls()
         {

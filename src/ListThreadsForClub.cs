@@ -107,7 +107,7 @@ namespace SpaceBuilder.Forums.Controls
 
             noThreadsToDisplay = this.FindControl("NoThreadsToDisplay") as StatusMessage;
 
-            threads = (Repeater)this.FindControl("Threads"); ;
+            threads = (Repeater)this.FindControl("Threads");
             if (null != threads)
                 threads.ItemDataBound += new RepeaterItemEventHandler(Threads_ItemDataBound);
 

@@ -45,7 +45,7 @@ namespace SpaceBuilder.Forums.Controls
 
         #endregion
 
-        #region Overried Functions
+        #region Overridden Functions
 
         /// <summary>
         /// 加载SkinFile
@@ -93,7 +93,7 @@ namespace SpaceBuilder.Forums.Controls
             forumThreadRepeater = FindControl("ForumThreadRepeater") as Repeater;
             forumThreadRepeater.ItemDataBound += new RepeaterItemEventHandler(ForumThreadRepeater_ItemDataBound);
 
-            if (!(pager == null || forumThreadRepeater == null))
+            if (pager != null && forumThreadRepeater != null)
             {
                 pager.PageIndexChanged += new PagerEventHandler(pager_PageIndexChanged);
             }

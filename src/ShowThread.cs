@@ -43,7 +43,7 @@ namespace SpaceBuilder.Forums.Controls
         private int displayItemCount = SpaceBuilder.Forums.Configuration.ForumConfiguration.Instance().PostsPerPage;
         #endregion
 
-        #region Overried Functions
+        #region Overridden Functions
 
         /// <summary>
         /// 加载SkinFile
