@@ -14,7 +14,7 @@ namespace SpaceBuilder.Clubs.Components
         {
             if (user == null || user.IsAnonymous)
                 return false;
-            return SqlHelper.Scalar("SELECT 1 FROM club_members WHERE club_id = @p0 AND user_id = @p1 AND user_type IN (1, 2)", clubID, user.UserID) != null;
+            return SqlHelper.Scalar("SELECT 1 FROM club_members WHERE club_id = @p0 AND user_id = @p1 AND user_type IN (@p2, @p3)", clubID, user.UserID, (int)UserType.ClubOwner, (int)UserType.ClubAssistant) != null;
         }
     }
 }

@@ -34,13 +34,13 @@ namespace SpaceBuilder.Clubs.Controls
         // 子类可能不调用 base.OnInit，所以在建皮肤和载入时检查俱乐部
         protected override void CreateChildControls()
         {
-            Club club = CurrentClub;
+            _ = CurrentClub;
             base.CreateChildControls();
         }
 
         protected override void OnLoad(EventArgs e)
         {
-            Club club = CurrentClub;
+            _ = CurrentClub;
             base.OnLoad(e);
         }
     }

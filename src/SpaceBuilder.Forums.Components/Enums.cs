@@ -22,10 +22,7 @@ namespace SpaceBuilder.Forums.Components
         /// <summary>站点论坛</summary>
         Forum = 2
     }
-}
 
-namespace SpaceBuilder.Forums.Components
-{
     /// <summary>
     /// 发帖页的模式
     /// </summary>

@@ -19,13 +19,13 @@ namespace SpaceBuilder.Forums.Components
             User user = SBContext.Current.User;
             bool moderator = Permissions.ValidatePermissions(thread.Forum, Permission.DeleteAnyPost, user);
             int userID = user.IsAnonymous ? -1 : user.UserID;
-            const string where = "FROM forum_posts WHERE thread_id = @p0 AND (is_approved OR @p1 OR user_id = @p2)";
+            const string from = "FROM forum_posts WHERE thread_id = @p0 AND (is_approved OR @p1 OR user_id = @p2)";
 
             string direction = query.SortOrder == SortOrder.Descending ? " DESC" : " ASC";
             int pageSize = query.PageSize > 0 ? query.PageSize : 10;
-            List<ForumPost> posts = SqlHelper.Query("SELECT * " + where + " ORDER BY (parent_id = 0) DESC, post_date" + direction + ", post_id" + direction + " LIMIT @p3 OFFSET @p4",
+            List<ForumPost> posts = SqlHelper.Query("SELECT * " + from + " ORDER BY (parent_id = 0) DESC, post_date" + direction + ", post_id" + direction + " LIMIT @p3 OFFSET @p4",
                 r => new ForumPost(r), thread.ThreadID, moderator, userID, pageSize, Math.Max(0, query.PageIndex) * pageSize);
-            int total = Convert.ToInt32(SqlHelper.Scalar("SELECT count(*) " + where, thread.ThreadID, moderator, userID));
+            int total = Convert.ToInt32(SqlHelper.Scalar("SELECT count(*) " + from, thread.ThreadID, moderator, userID));
             return new PostSet(thread, posts, total);
         }
 

@@ -23,11 +23,11 @@ namespace SpaceBuilder.Forums.Controls
             int pages = (ReplyCount + 1 + perPage - 1) / perPage;
             if (pages <= 1)
                 return;
-            string club = SBContext.Current.ClubDomainName;
+            string clubDomainName = SBContext.Current.ClubDomainName;
             writer.Write("<span class=\"threadPager\">");
             for (int i = 1; i <= pages; i++)
             {
-                string url = string.IsNullOrEmpty(club) ? ForumUrls.Instance().ShowThreadPaged(ThreadID, i) : ForumUrls.Instance().ClubChannelShowThreadPaged(club, ThreadID, i);
+                string url = string.IsNullOrEmpty(clubDomainName) ? ForumUrls.Instance().ShowThreadPaged(ThreadID, i) : ForumUrls.Instance().ClubChannelShowThreadPaged(clubDomainName, ThreadID, i);
                 writer.Write("<a href=\"{0}\">{1}</a> ", HttpUtility.HtmlAttributeEncode(url), i);
             }
             writer.Write("</span>");

@@ -72,7 +72,7 @@ namespace SpaceBuilder.Posts.Permissions
                 return isModerator;
             if (permission == Permission.Edit)
                 return isModerator || (post != null && post.UserID == user.UserID);
-            if (permission == Permission.Reply && post is SpaceBuilder.Forums.Components.ForumThread && ((SpaceBuilder.Forums.Components.ForumThread)post).IsLocked)
+            if (permission == Permission.Reply && post is SpaceBuilder.Forums.Components.ForumThread thread && thread.IsLocked)
                 return isModerator;
             return true;
         }
