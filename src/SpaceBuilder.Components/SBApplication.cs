@@ -13,7 +13,7 @@ namespace SpaceBuilder.Components
             Exception exception = Server.GetLastError();
             while (exception is HttpUnhandledException && exception.InnerException != null)
                 exception = exception.InnerException;
-            if (exception is HttpException && ((HttpException)exception).GetHttpCode() == 404)
+            if (exception is HttpException httpException && httpException.GetHttpCode() == 404)
                 return;
 
             Console.Error.WriteLine(exception);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SpaceBuilder.Forums.Components;
 
 namespace SpaceBuilder.Components
 {
@@ -17,6 +18,6 @@ namespace SpaceBuilder.Components
         /// <summary>
         /// 论坛类型的名称，键为 ForumType 的值
         /// </summary>
-        public IDictionary<int, string> ForumTypes { get; } = new Dictionary<int, string> { { 1, "普通论坛" } };
+        public IDictionary<int, string> ForumTypes { get; } = new Dictionary<int, string> { { (int)ForumType.NormalForum, "普通论坛" } };
     }
 }
