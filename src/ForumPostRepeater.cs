@@ -107,10 +107,10 @@ namespace SpaceBuilder.Forums.Controls
 				//帖子签名
 				PostSignature PostSignatureControl = e.Item.FindControl("PostSignature") as PostSignature;
 				Literal FloorControl = (Literal)e.Item.FindControl("Floor");
-				bool canReplay=true;
+				bool canReply=true;
 
-                HtmlAnchor spanSmaller = e.Item.FindControl("Smaller") as HtmlAnchor;
-                HtmlAnchor spanLarger = e.Item.FindControl("Larger") as HtmlAnchor;
+                HtmlAnchor smallerLink = e.Item.FindControl("Smaller") as HtmlAnchor;
+                HtmlAnchor largerLink = e.Item.FindControl("Larger") as HtmlAnchor;
                 HtmlGenericControl divPostContent = e.Item.FindControl("PostContent") as HtmlGenericControl;
 
                 // 返回顶部
@@ -132,13 +132,13 @@ namespace SpaceBuilder.Forums.Controls
                 }
                 if (divPostContent != null)
                 {
-                    if (spanSmaller != null)
+                    if (smallerLink != null)
                     {
-                        spanSmaller.HRef = string.Format("javascript:setFontSize('{0}',0);", divPostContent.ClientID);
+                        smallerLink.HRef = string.Format("javascript:setFontSize('{0}',0);", divPostContent.ClientID);
                     }
-                    if (spanLarger != null)
+                    if (largerLink != null)
                     {
-                        spanLarger.HRef = string.Format("javascript:setFontSize('{0}',1);", divPostContent.ClientID);
+                        largerLink.HRef = string.Format("javascript:setFontSize('{0}',1);", divPostContent.ClientID);
                     }
                 }
 				if(PostSignatureControl!=null)PostSignatureControl.Post = post;
@@ -181,12 +181,12 @@ namespace SpaceBuilder.Forums.Controls
 				if (ReplyButton != null)
 				{
 					ReplyButton.Post = post;
-					ReplyButton.Visible = canReplay;
+					ReplyButton.Visible = canReply;
 				}
 				if (QuoteButton != null)
 				{
 					QuoteButton.Post = post;
-					QuoteButton.Visible = canReplay;
+					QuoteButton.Visible = canReply;
 				}
 				if (DeleteButton != null)
 				{

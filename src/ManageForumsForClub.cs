@@ -67,10 +67,10 @@ namespace SpaceBuilder.Forums.Controls
 
         private void BindData()
         {
-            string pageTitle = "管理论坛";
-            SetPageTitle(pageTitle);
+            string title = "管理论坛";
+            SetPageTitle(title);
             if (this.pageTitle != null)
-                this.pageTitle.Text = pageTitle;
+                this.pageTitle.Text = title;
 
             createButton.NavigateUrl = ForumUrls.Instance().ClubForumEdit(CurrentClub.DomainName, -1);
 
