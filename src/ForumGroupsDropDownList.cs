@@ -23,10 +23,10 @@ namespace SpaceBuilder.Forums.Controls {
 
 				if(groups != null && groups.Count > 0) {
 					for(int i = 0; i < groups.Count; i++)	{
-						ListItem giitem = new ListItem();
-						giitem.Text = groups[i].ClubName;
-						giitem.Value = Convert.ToString(groups[i].ClubID);
-						Items.Add(giitem);
+						ListItem groupItem = new ListItem();
+						groupItem.Text = groups[i].ClubName;
+						groupItem.Value = Convert.ToString(groups[i].ClubID);
+						Items.Add(groupItem);
 					}
 				}
 				if(selectedItemValue!=string.Empty){			

@@ -38,7 +38,7 @@ namespace SpaceBuilder.Forums.Controls
 
         #endregion
 
-        #region Popery
+        #region Properties
 
         #region Mode
 

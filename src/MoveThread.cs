@@ -87,13 +87,9 @@ namespace SpaceBuilder.Forums.Controls
         {
             threadToMoved = ForumPosts.GetThread(wlContext.ThreadID);
 
-            if (int.Parse(forumSections.SelectedValue) == threadToMoved.SectionID)
-            { }
-            else
+            if (int.Parse(forumSections.SelectedValue) != threadToMoved.SectionID)
             {
-                int toSectionID;
-
-                toSectionID = int.Parse(forumSections.SelectedValue);
+                int toSectionID = int.Parse(forumSections.SelectedValue);
 
                 //执行移动
                 ForumPosts.MoveThread(wlContext.ThreadID, toSectionID);

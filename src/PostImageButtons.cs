@@ -50,30 +50,30 @@ namespace SpaceBuilder.Forums.Controls
             if (IsCloakedUser)
                 return;
 
-            User thePostUser = this.User;
+            User postAuthor = this.User;
             User loginUser = SBContext.Current.User;
 
             // Web 
-            if (thePostUser.WebAddress != string.Empty && !loginUser.IsAnonymous)
+            if (postAuthor.WebAddress != string.Empty && !loginUser.IsAnonymous)
             {
                 writer.Write(" ");
 
                 link.Target = "_blank";
                 link.ImageUrl = urlPrefix + "post_button_www.gif";
                 link.NavigateUrl = User.WebAddress;
-                link.ToolTip = string.Format("查看 {0} 的个人主页", thePostUser.UserName);
+                link.ToolTip = string.Format("查看 {0} 的个人主页", postAuthor.UserName);
                 link.RenderControl(writer);
             }
 
             // Weblog 
-            if (thePostUser.Weblog != string.Empty && !loginUser.IsAnonymous)
+            if (postAuthor.Weblog != string.Empty && !loginUser.IsAnonymous)
             {
                 writer.Write(" ");
 
                 link.Target = "_blank";
                 link.ImageUrl = urlPrefix + "post_button_weblog.gif";
                 link.NavigateUrl = User.Weblog;
-                link.ToolTip = string.Format("查看 {0} 的Blog", thePostUser.UserName);
+                link.ToolTip = string.Format("查看 {0} 的Blog", postAuthor.UserName);
                 link.RenderControl(writer);
             }
         }
@@ -91,11 +91,10 @@ namespace SpaceBuilder.Forums.Controls
             {
                 if (user == null)
                 {
-                    object getValue = ViewState["UserID"];
-                    if (getValue != null)
+                    object id = ViewState["UserID"];
+                    if (id != null)
                     {
-                        int uid = (int)getValue;
-                        user = Users.GetUser(uid, false);
+                        user = Users.GetUser((int)id, false);
                     }
                 }
 

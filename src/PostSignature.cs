@@ -36,8 +36,7 @@ namespace SpaceBuilder.Forums.Controls
                     object postId = ViewState["PostID"];
                     if (postId != null)
                     {
-                        int id = (int)postId;
-                        post = ForumPosts.GetPost(id);
+                        post = ForumPosts.GetPost((int)postId);
                     }
                 }
                 return post;

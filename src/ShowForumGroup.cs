@@ -55,11 +55,11 @@ namespace SpaceBuilder.Forums.Controls
 
             if (!Page.IsPostBack)
             {
-                BindDate();
+                BindData();
             }
         }
 
-        private void BindDate()
+        private void BindData()
         {
             int clubID = SBContext.Current.GetIntFromQueryString("ClubID", -1);
             if (clubID > 0)

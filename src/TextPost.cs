@@ -49,10 +49,10 @@ namespace SpaceBuilder.Forums.Controls
             {
                 if (_post == null)
                 {
-                    object getValue = ViewState["Post"];
-                    if (getValue != null)
+                    object id = ViewState["Post"];
+                    if (id != null)
                     {
-                        int postID = (int)getValue;
+                        int postID = (int)id;
                         _post = ForumPosts.GetPost(postID);
                     }
                 }
