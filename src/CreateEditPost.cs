@@ -137,7 +137,7 @@ namespace SpaceBuilder.Forums.Controls
                         threadStatusDDL.SelectedValue = thread.Status;
                     }
 
-                    if (stickyOption != null && Posts.Permissions.Permissions.ValidatePermissions(currentForum, Permission.SetSticky, sbContext.User))
+                    if (stickyOption != null && Permissions.ValidatePermissions(currentForum, Permission.SetSticky, sbContext.User))
                     {
                         BindStickyOption();
 

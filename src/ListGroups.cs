@@ -119,7 +119,7 @@ namespace SpaceBuilder.Forums.Controls
                     else
                     {
                         unResolvedThemes.Text = "未解决的主题";
-                        unResolvedThemes.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(Posts.Components.ThreadViewMode.Unresolved);
+                        unResolvedThemes.NavigateUrl = ForumUrls.Instance().ListThreadsByMode(ThreadViewMode.Unresolved);
                     }
                 }
 

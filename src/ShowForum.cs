@@ -310,11 +310,11 @@ namespace SpaceBuilder.Forums.Controls
 
                 switch (ThreadViewMode)
                 {
-                    case Posts.Components.ThreadViewMode.Active:
+                    case ThreadViewMode.Active:
                         fq.SortBy = SortThreadsBy.LastReplyDate;
                         fq.SortOrder = SpaceBuilder.Components.SortOrder.Descending;
                         break;
-                    case Posts.Components.ThreadViewMode.Recent:
+                    case ThreadViewMode.Recent:
                         fq.SortBy = SortThreadsBy.PostDate;
                         fq.SortOrder = SpaceBuilder.Components.SortOrder.Descending;
 
@@ -483,7 +483,7 @@ namespace SpaceBuilder.Forums.Controls
 
                     if (themeAutor != null)
                     {
-                        themeAutor.Text = SpaceBuilder.Utils.Formatter.FormatUsername(entity.UserID,entity.User.NickName);
+                        themeAutor.Text = Formatter.FormatUsername(entity.UserID,entity.User.NickName);
                         themeAutor.NavigateUrl = UserUrls.Instance().UserChannelHome(entity.UserID, UserDomainMenuType.MainPage);
                         themeAutor.Target = "_blank";
                     }
